@@ -143,20 +143,28 @@ public class ProfileScreen : UnityEngine.MonoBehaviour
 
     void Awake()
     {
+        m_ProfileMenuButtons.ButtonClicked += new GameMenu3D.ButtonClicked_EventHandler(m_ProfileMenuButtons_ButtonClicked);
+        m_DeleteProfileButtons.ButtonClicked += new GameMenu3D.ButtonClicked_EventHandler(m_DeleteProfileButtons_ButtonClicked);
+        m_DeleteConfirmationPrompt.ButtonClicked += new GameMenu3D.ButtonClicked_EventHandler(m_DeleteConfirmationPrompt_ButtonClicked);
+        m_TextInputBox.InputComplete += new TextInputBox.InputComplete_EventHandler(m_TextInputBox_InputComplete);
+        m_LBSignInStatus.OnMouseUp += new Clickable3DObject.OnMouseUp_EventHandler(m_LBSignInStatus_OnMouseUp);
+        m_LBStatusText = m_LBSignInStatus.GetComponentInChildren<UnityEngine.TextMesh>();
     }
 
     void mSelf_OnSignInComplete(LeaderBoardSignIn sender, bool complete)
     {
+        LoadProfileButtons();
         UpdateSignedInUser();
     }
 
-    void m_LBSignInStatus_OnMouseUp(object sender)
+    void m_LBSignInStatus_OnMouseUp(object sender, int fingerID)
     {
         LeaderBoardSignIn.mSelf.Show(m_MenusRoot);
     }
 
     void Start()
     {
+        LeaderBoardSignIn.mSelf.OnSignInComplete += new LeaderBoardSignIn.OnSignInComplete_EventHandler(mSelf_OnSignInComplete);
         m_DeleteProfileButtons.TextVisible = false;
         m_DeleteConfirmationPrompt.Visible = false;
 
@@ -212,6 +220,7 @@ public class ProfileScreen : UnityEngine.MonoBehaviour
 
         m_DeleteConfirmationPrompt.Visible = false;
         ToggleProfileButtons(true);
+        LoadProfileButtons();
     }
 
     void m_DeleteProfileButtons_ButtonClicked(object sender, string caption)
@@ -276,7 +285,7 @@ public class ProfileScreen : UnityEngine.MonoBehaviour
             }
             else
             {
-                if (i < m_ProfileMenuButtons.ButtonsLength)
+                if (i < 3)
                 {
                     m_ProfileMenuButtons.SetButtonCaption(i, node.Attributes["ScreenName"].InnerText);
                 }
@@ -502,7 +511,7 @@ public class ProfileScreen : UnityEngine.MonoBehaviour
     {
         if (mProfilesXML != null)
         {
-            UnityEngine.PlayerPrefs.SetString("PlayerProfiles", mProfilesXML.OuterXml);
+            SharedCode.Prefs_WriteString("PlayerProfiles", mProfilesXML.OuterXml);
         }
     }
 
@@ -762,6 +771,19 @@ public class ProfileScreen : UnityEngine.MonoBehaviour
             PlayGameServices.unlockAchievement(id, true);
             UnityEngine.Debug.Log("achievement_" + award.ToString().ToLower() + " id = " + id);
         }
+
+        if (!string.IsNullOrEmpty(CurrentProfile) && !GetAwardCompleted(CurrentProfile, award, true))
+        {
+            XmlNode xmlAwards = GetAwards(CurrentProfile);
+            SetAttributeValue(ref xmlAwards, award.ToString(), @"true");
+            mCachedAwards.Remove(award);
+            SaveProfiles();
+
+            if (AwardsBox.mAwardsBox != null)
+            {
+                AwardsBox.mAwardsBox.QueueAward(award);
+            }
+        }
     }
 
     public static bool GetAwardCompleted(string screenName, Awards award)
@@ -831,6 +853,8 @@ public class ProfileScreen : UnityEngine.MonoBehaviour
             case ProfileFields.Rounds_Played:
             case ProfileFields.Matches_Won:
             case ProfileFields.Rounds_Won:
+            case ProfileFields.Cards_Dealt:
+            case ProfileFields.Cards_Played:
             case ProfileFields.Last_Cards_Played:
             case ProfileFields.Last_Cards_Won:
             case ProfileFields.Jokers_Played:

@@ -1,6 +1,6 @@
 using UnityEngine;
-using SharedCode;
-using SharedCode.AddIns;
+using static SharedCode;
+using static SharedCode.AddIns;
 
 public class AppGlobal : MonoBehaviour
 {

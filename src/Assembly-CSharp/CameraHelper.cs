@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SharedCode;
+using static SharedCode;
 
 [RequireComponent (typeof (Camera))]
 public class CameraHelper : MonoBehaviour

@@ -674,8 +674,8 @@ public partial class PlayingCard : MonoBehaviour, System.IComparable<PlayingCard
 						HandLocation.mDeck_HandLocation.ToggleCardBack(false);
 					}
 					DrawCard(clickedByPosition);
-					Player.mAwardStats[(int)Player.AwardStat.DrawnCards]++;
-					Player.mAwardStats[(int)Player.AwardStat.Deck_Stops]++;
+					Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Round]++;
+					Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Match]++;
 					FaceUp = (clickedByPosition == Globals.CardPosition.Player_Bottom);
 				}
 			} 
@@ -885,13 +885,13 @@ public partial class PlayingCard : MonoBehaviour, System.IComparable<PlayingCard
 					CheckAwardStatus_Ruthless();
 					if(ProfileScreen.mGameType == ProfileScreen.GameType.Elimination)
 					{
-						Player.mAwardStats[(int)Player.AwardStat.Elimination_Stat]++;	
-						Player.mAwardStats[(int)Player.AwardStat.Jokers_Eliminated]++;	
-						Player.mAwardStats[(int)Player.AwardStat.PlayersEliminated]++;	
+						Player.mAwardStats[(int)Player.AwardStats.PlayersEliminated_Round]++;	
+						Player.mAwardStats[(int)Player.AwardStats.EliminationsByJoker]++;	
+						Player.mAwardStats[(int)Player.AwardStats.PlayersEliminated_Match]++;	
 						SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatsType.Players_Eliminated, 1f);
 					}
-					Player.mAwardStats[(int)Player.AwardStat.JokersPlayed]++;
-					if(Player.mAwardStats[(int)Player.AwardStat.JokersPlayed] >= 5)
+					Player.mAwardStats[(int)Player.AwardStats.JokersPlayedInRound]++;
+					if(Player.mAwardStats[(int)Player.AwardStats.JokersPlayedInRound] >= 5)
 					{
 						ProfileScreen.SetAwardsCompleted(Globals.CardPosition.Player_Bottom, ProfileScreen.Awards.Lucky_Joker);
 					}
@@ -972,9 +972,9 @@ public partial class PlayingCard : MonoBehaviour, System.IComparable<PlayingCard
 
 						if(ProfileScreen.mGameType == ProfileScreen.GameType.Elimination)
 						{
-							Player.mAwardStats[(int)Player.AwardStat.Elimination_Stat]++;	
-							Player.mAwardStats[(int)Player.AwardStat.Twos_Eliminated]++;	
-							Player.mAwardStats[(int)Player.AwardStat.PlayersEliminated]++;	
+							Player.mAwardStats[(int)Player.AwardStats.PlayersEliminated_Round]++;	
+							Player.mAwardStats[(int)Player.AwardStats.EliminationsByTwo]++;	
+							Player.mAwardStats[(int)Player.AwardStats.PlayersEliminated_Match]++;	
 							SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatsType.Players_Eliminated, 1f);
 						}
 					}

@@ -259,7 +259,7 @@ public class Clickable3DObject : MonoBehaviour
 			enabled &&
             m_MeshRenderer != null)
         {
-			if (ScreenFade.mSelf == null || ScreenFade.mSelf.CurrentState == ScreenFade.State.Idle)
+			if (ScreenFade.mSelf == null || ScreenFade.mSelf.CurrentState == ScreenFade.FadeState.None)
 			{
 				if (m_ReceivesBackEvent && Input.GetKeyUp(KeyCode.Escape))
 				{

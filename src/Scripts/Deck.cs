@@ -843,13 +843,13 @@ public class Deck : MonoBehaviour
 				
 			case 3:
 				
-					Globals.mCurrentPlayDirection = distance <= 1 ? Globals.PlayDirection.Clockwise : Globals.PlayDirection.Counterclockwise;
+					Globals.mCurrentPlayDirection = distance <= 1 ? Globals.PlayDirection.Clockwise : Globals.PlayDirection.CounterClockwise;
 					
 				break;
 			
 			default:
 				
-					Globals.mCurrentPlayDirection = distance <= 2 ? Globals.PlayDirection.Clockwise : Globals.PlayDirection.Counterclockwise;
+					Globals.mCurrentPlayDirection = distance <= 2 ? Globals.PlayDirection.Clockwise : Globals.PlayDirection.CounterClockwise;
 				
 				break;
 		}
@@ -1025,8 +1025,8 @@ public class Deck : MonoBehaviour
 		
 		if (cardPosition == Globals.CardPosition.Player_Bottom)
 		{
-			Player.mAwardStats[(int)Player.AwardCategoryIndex.Cute_Playing_Cards]++;
-			Player.mAwardStats[(int)Player.AwardCategoryIndex.Thats_Rough_Buddy]++;
+			Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Round]++;
+			Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Match]++;
 		}
 		for (int i = 0; i < cardsToDeal; i ++)
 		{
@@ -1744,7 +1744,7 @@ public class Deck : MonoBehaviour
 		{
 			// Look at positions in reverse play order starting from the current player
 			Globals.CardPosition winnerOpponent = Globals.mCurrentPlayerPosition;
-			Globals.PlayDirection requiredOpponentDirection = Globals.mCurrentPlayDirection == Globals.PlayDirection.Clockwise ? Globals.PlayDirection.Counterclockwise : Globals.PlayDirection.Clockwise;
+			Globals.PlayDirection requiredOpponentDirection = Globals.mCurrentPlayDirection == Globals.PlayDirection.Clockwise ? Globals.PlayDirection.CounterClockwise : Globals.PlayDirection.Clockwise;
 			
 			do
 			{

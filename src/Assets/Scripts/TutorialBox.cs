@@ -20,7 +20,8 @@ public class TutorialBox : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-
+		m_NavBack.OnMousePressed += m_NavBack_OnMousePressed;
+		m_NavForward.OnMousePressed += m_NavForward_OnMousePressed;
         Init();
 	}
 
@@ -40,7 +41,7 @@ public class TutorialBox : MonoBehaviour {
 		m_TutorialHeaderBox.Caption = GetHeading();
 	}
 
-	void m_NavBack_OnMousePressed (object sender)
+	void m_NavBack_OnMousePressed (object sender, int fingerID)
 	{
 		if(m_CurrentPage > 0){
 			Audio_PlayPress();
@@ -48,7 +49,7 @@ public class TutorialBox : MonoBehaviour {
 		IncrementPage(-1);
 	}
 
-	void m_NavForward_OnMousePressed (object sender)
+	void m_NavForward_OnMousePressed (object sender, int fingerID)
 	{
 		if(m_CurrentPage < m_SpriteSheetAnimations.Length-1){
 			Audio_PlayPress();

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using SharedCode;
+using static SharedCode;
 
 public class Globals : MonoBehaviour
 {
@@ -120,7 +120,7 @@ public class Globals : MonoBehaviour
 		}
 
         if (CurrentGameState == GameState.Playing && mCurrentPlayerPosition == CardPosition.Player_Bottom)
-            Player.mAwardStats[(int)Player.RoundStats.RoundsTaken]++;
+            Player.mAwardStats[(int)Player.AwardStats.TurnsThisRound]++;
 
         IconFrame.PlayerTimer_Show(mCurrentPlayerPosition);
 	}
@@ -311,24 +311,24 @@ public class Globals : MonoBehaviour
             {
                 if (ProfileScreen.mGameType == ProfileScreen.GameType.Classic)
                 {
-                    if (Player.mAwardStats[(int)Player.RoundStats.DrawCount] == 0)
+                    if (Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Round] == 0)
                         ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Drawless_Round);
                 }
                 
                 if (IconFrame.CountActiveProgressBlocks(CardPosition.Player_Bottom) == 3)
                 {
                     ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Out_With_A_Bang);
-                    Player.mAwardStats[(int)Player.RoundStats.OutWithABang]++;
+                    Player.mAwardStats[(int)Player.AwardStats.RoundsWonWhileOnFire]++;
                 }
 
                 if (ProfileScreen.mGameType == ProfileScreen.GameType.Classic)
                 {
-                    if (Player.mAwardStats[(int)Player.RoundStats.DrawCount] >= 15)
+                    if (Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Round] >= 15)
                     {
                         ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Comeback);
                     }
 
-                    if (Player.mAwardStats[(int)Player.RoundStats.DrawCount] >= 25)
+                    if (Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Round] >= 25)
                         ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Vengeance);
                 }
 
@@ -337,19 +337,19 @@ public class Globals : MonoBehaviour
                     if (Deck.CountCardsInPosition(playerWon.m_CardPosition) <= 0)
                         ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Classic_Style);
 
-                    if (Player.mAwardStats[(int)Player.RoundStats.EliminationCount] == 3)
+                    if (Player.mAwardStats[(int)Player.AwardStats.PlayersEliminated_Round] == 3)
                     {
                         ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Eliminator);
-                        Player.mAwardStats[(int)Player.RoundStats.EliminatorCount]++;
+                        Player.mAwardStats[(int)Player.AwardStats.RoundsAllPlayersEliminated]++;
                         
-                        if(Player.mAwardStats[(int)Player.RoundStats.RoundsTaken] <= 3)
+                        if(Player.mAwardStats[(int)Player.AwardStats.TurnsThisRound] <= 3)
                             ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Triple_Kill);
                     }
 
-                    if (Player.mAwardStats[(int)Player.RoundStats.TwosCount] == 3)
+                    if (Player.mAwardStats[(int)Player.AwardStats.EliminationsByTwo] == 3)
                         ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Twos_For_Everyone);
 
-                    if (Player.mAwardStats[(int)Player.RoundStats.JokerCount] == 3)
+                    if (Player.mAwardStats[(int)Player.AwardStats.EliminationsByJoker] == 3)
                         ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Jokers_For_Everyone);
 
                 }
@@ -425,20 +425,20 @@ public class Globals : MonoBehaviour
 		{
             if (ProfileScreen.mGameType == ProfileScreen.GameType.Classic)
             {
-                if (Player.mAwardStats[(int)Player.RoundStats.PlusTenCount] == 0)
+                if (Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Match] == 0)
                     ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Drawless_Match);
             }
 
-            if (Player.mAwardStats[(int)Player.RoundStats.AceCount] == 0 && Player.mAwardStats[3] > 0)
+            if (Player.mAwardStats[(int)Player.AwardStats.LastCardFailures_Match] == 0 && Player.mAwardStats[3] > 0)
                 ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Speed_Dial);
 
             if (Player.mAwardStats[5] == 0)
                 ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Domination);
 
-            if (Player.mAwardStats[(int)Player.RoundStats.OutWithABang] == mRound)
+            if (Player.mAwardStats[(int)Player.AwardStats.RoundsWonWhileOnFire] == mRound)
                 ProfileScreen.SetAwardsCompleted(playerWhoWentOut, ProfileScreen.Awards.Wild_Child);
             
-			if(Player.mAwardStats[(int)Player.RoundStats.EliminatorCount] == mRound)
+			if(Player.mAwardStats[(int)Player.AwardStats.RoundsAllPlayersEliminated] == mRound)
 				ProfileScreen.SetAwardsCompleted(playerWhoWentOut, ProfileScreen.Awards.Master_Eliminator);
 		}
 

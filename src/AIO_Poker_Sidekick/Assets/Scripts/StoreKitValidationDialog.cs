@@ -118,7 +118,7 @@ public class StoreKitValidationDialog : MonoBehaviour
 					string [] parts = reqParts[i].Split(new char[] {'|'});
 					switch(AppGlobal.mBillingMethod)
 					{
-					case SharedCode.AddIns.BillingMethod.GooglePlayV3:
+					case SharedCode.AddIns.BillingMethod.Android:
 						{
                         SharedCode.AddIns.HandlePurchase(parts[0], SharedCode.ParseInt(parts[1]));
 						AddInsManager.SavePendingConsumable(parts[0],parts[2]);
@@ -142,7 +142,7 @@ public class StoreKitValidationDialog : MonoBehaviour
 		
 		switch(AppGlobal.mBillingMethod)
 		{
-		case SharedCode.AddIns.BillingMethod.GooglePlayV3:
+		case SharedCode.AddIns.BillingMethod.Android:
 			AddInsManager.mSelf.ValidatePendingConsumables();
 			break;
 		default:

@@ -64,7 +64,7 @@ public class TextInputBox : MonoBehaviour
 		textFieldString = GUI.TextField(new Rect(center.x - m_TextBoxOffset.width * 0.5f + m_TextBoxOffset.x,
 													center.y - m_TextBoxOffset.height * 0.5f + m_TextBoxOffset.y
 													,m_TextBoxOffset.width,m_TextBoxOffset.height),
-					textFieldString,10,m_GUIStyle_TextBox);
+					textFieldString,m_MaxLength,m_GUIStyle_TextBox);
 		char [] chars = textFieldString.ToCharArray();
 		textFieldString = string.Empty;
 		

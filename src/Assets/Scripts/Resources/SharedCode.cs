@@ -180,7 +180,7 @@ public class SharedCode : MonoBehaviour
                 if (xml != null && xml.DocumentElement != null)
                 {
                     for (int i = 0; i < mValues.Length; i++)
-                        mValues[i] = GetNodeValue_Int(xml.DocumentElement.SelectSingleNode(((StatsType)i).ToString()));
+                        mValues[i] = GetNodeValue_Float(xml.DocumentElement.SelectSingleNode(((StatsType)i).ToString()));
                 }
 
                 xml = null;
@@ -288,6 +288,8 @@ public class SharedCode : MonoBehaviour
     {
         get
         {
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("TELLEREN_DATA_URL")))
+                return Environment.GetEnvironmentVariable("TELLEREN_DATA_URL");
             if (Application.isEditor && Application.platform != RuntimePlatform.OSXEditor)
                 return "http://dev-server.example/DataRequest.aspx";
             else

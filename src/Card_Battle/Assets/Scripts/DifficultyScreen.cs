@@ -11,5 +11,14 @@ public class DifficultyScreen : MonoBehaviour
 	
 	void m_GameMenu3D_ButtonClicked(object sender, string caption)
 	{
+		if (caption == "Back")
+		{
+			Application.LoadLevel("GameType");
+		}
+		else if (System.Enum.IsDefined(typeof(ProfileScreen.Difficulty), caption))
+		{
+			ProfileScreen.mDifficulty = (ProfileScreen.Difficulty)System.Enum.Parse(typeof(ProfileScreen.Difficulty), caption);
+			Application.LoadLevel("ProfileOptions");
+		}
 	}
 }

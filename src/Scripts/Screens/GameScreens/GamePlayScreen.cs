@@ -1,5 +1,5 @@
 using UnityEngine;
-using SharedCode;
+using static SharedCode;
 
 [ExecuteInEditMode()]
 public class GamePlayScreen : MonoBehaviour

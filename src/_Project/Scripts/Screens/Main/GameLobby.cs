@@ -1,5 +1,5 @@
 using ExitGames.Client.Photon;
-using SharedCode.AddIns;
+using static SharedCode.AddIns;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -181,7 +181,7 @@ public class GameLobby : MonoBehaviour
     {
         switch(AppGlobal.mBillingMethod)
         {
-            case BillingMethod.Google:
+            case BillingMethod.Android:
                 return "https://play.google.com/store/apps/details?id=com.example.NukeYourNeighborOnline";
             case BillingMethod.Amazon:
             default:

@@ -1,4 +1,4 @@
-using SharedCode.AddIns;
+using static SharedCode.AddIns;
 using UnityEngine;
 
 public class GameLobbyUser : MonoBehaviour 

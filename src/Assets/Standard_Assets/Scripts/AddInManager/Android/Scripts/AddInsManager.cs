@@ -545,7 +545,7 @@ public class AddInsManager : MonoBehaviour
                 foreach (AmazonReceipt receipt in receipts)
                 {
                     AddIns.AddInType type = AddIns.GetTypeForName(receipt.sku);
-                    if (AddIns.GetCategoryForType(type) == AddIns.Category.NonConsumable &&
+                    if (AddIns.GetCategoryForType(type) == AddIns.Category.Managed &&
                         AddIns.GetPurchasedAddins(type) == 0)
                     {
                         AddIns.HandlePurchase(receipt.sku, 1);

@@ -1,0 +1,182 @@
+// One run of the game: the commands of the player (wait, screen, click, drag, key, type, quit) on the engine loop.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+public class PlayerSession
+{
+    public const string Commands = "wait S, screen, click TEXT, drag TEXT TEXT, key NAME, type TEXT, quit";
+    public const int FramesPerSecond = 30;
+    private const int SettleFrames = 5;
+    private const int DragFrames = 10;
+
+    private readonly StringBuilder m_Output = new StringBuilder();
+
+    public bool Ended { get; private set; }
+
+    // Starts the game at scene 0 with PlayerPrefs and Player.log in dataFolder, and shows its first frame.
+    public PlayerSession(string dataFolder)
+    {
+        Directory.CreateDirectory(dataFolder);
+        EngineLoop.DataFolder = Path.GetFullPath(dataFolder);
+        EngineLoop.Print = Print;
+        SceneTable.Register();
+        EngineLoop.Start();
+        Frames(1);
+    }
+
+    public void Print(string line)
+    {
+        m_Output.AppendLine(line);
+    }
+
+    // What was printed since the last call.
+    public string TakeOutput()
+    {
+        string text = m_Output.ToString();
+        m_Output.Length = 0;
+        return text;
+    }
+
+    // Runs one command line and returns what it printed.
+    public string Run(string line)
+    {
+        line = line.Trim();
+        int space = line.IndexOf(' ');
+        string command = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
+        string arg = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
+        if (Ended || command.Length == 0)
+        {
+            return TakeOutput();
+        }
+
+        switch (command)
+        {
+            case "wait":
+                float seconds;
+                if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds >= 0)
+                {
+                    Frames(Mathf.RoundToInt(seconds * FramesPerSecond));
+                }
+                else
+                {
+                    Print("wait takes seconds, e.g. wait 2");
+                }
+                break;
+            case "screen":
+                Print(ScreenItems.Show());
+                break;
+            case "click":
+                Click(arg);
+                break;
+            case "drag":
+                Drag(arg);
+                break;
+            case "key":
+                KeyCode key;
+                if (Enum.TryParse(arg, true, out key) && Enum.IsDefined(typeof(KeyCode), key))
+                {
+                    Input.PressKey(key);
+                    Frames(SettleFrames);
+                }
+                else
+                {
+                    Print("Unknown key '" + arg + "'");
+                }
+                break;
+            case "type":
+                Input.TypeText(arg);
+                Input.PressKey(KeyCode.Return);
+                Frames(SettleFrames);
+                break;
+            case "quit":
+                if (!EngineLoop.HasQuit)
+                {
+                    Application.Quit();
+                }
+                Ended = true;
+                break;
+            default:
+                Print("Unknown command '" + command + "'. Commands: " + Commands);
+                break;
+        }
+        return TakeOutput();
+    }
+
+    // Runs frames until count is done or the game has quit.
+    public void Frames(int count)
+    {
+        for (int i = 0; i < count && !Ended; i++)
+        {
+            EngineLoop.Frame();
+            Ended = EngineLoop.HasQuit;
+        }
+    }
+
+    private void Click(string text)
+    {
+        ScreenItem item = ScreenItems.Find(Unquote(text), Print);
+        if (item == null)
+        {
+            return;
+        }
+        Input.SetMouse(item.Point, false);
+        Frames(1);
+        Input.SetMouse(item.Point, true);
+        Frames(1);
+        Input.SetMouse(item.Point, false);
+        Frames(SettleFrames);
+    }
+
+    private void Drag(string arg)
+    {
+        ScreenItem from = null, to = null;
+        if (arg.StartsWith("\""))
+        {
+            int end = arg.IndexOf('"', 1);
+            if (end > 0)
+            {
+                from = ScreenItems.Find(arg.Substring(1, end - 1), Print);
+                to = from == null ? null : ScreenItems.Find(Unquote(arg.Substring(end + 1).Trim()), Print);
+            }
+        }
+        else
+        {
+            // No quotes: the first split of the words where both halves name something on the screen.
+            string[] words = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 1; i < words.Length && to == null; i++)
+            {
+                from = ScreenItems.Find(string.Join(" ", words, 0, i), null);
+                to = from == null ? null : ScreenItems.Find(Unquote(string.Join(" ", words, i, words.Length - i)), null);
+            }
+            if (to == null)
+            {
+                Print("drag needs two things on the screen, e.g. drag \"Seven of Hearts\" \"card back\"");
+            }
+        }
+        if (from == null || to == null)
+        {
+            return;
+        }
+
+        Input.SetMouse(from.Point, false);
+        Frames(1);
+        Input.SetMouse(from.Point, true);
+        Frames(1);
+        for (int i = 1; i <= DragFrames; i++)
+        {
+            Input.SetMouse(from.Point + (to.Point - from.Point) * (i / (float)DragFrames), true);
+            Frames(1);
+        }
+        Input.SetMouse(to.Point, false);
+        Frames(SettleFrames);
+    }
+
+    private static string Unquote(string text)
+    {
+        return text.Length >= 2 && text.StartsWith("\"") && text.EndsWith("\"") ? text.Substring(1, text.Length - 2) : text;
+    }
+}
