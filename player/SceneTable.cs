@@ -20,5 +20,8 @@ public static class SceneTable
         EngineLoop.AddScene("Help", HelpScene.Build);
         EngineLoop.AddScene("Credits", CreditsScene.Build);
         EngineLoop.AddScene("SoundOptions", SoundOptionsScene.Build);
+        EngineLoop.AddScene("Leaderboard", LeaderboardScene.Build);
+        EngineLoop.AddScene("GameLobby", GameLobbyScene.Build);
+        EngineLoop.AddScene("RoomLobby", RoomLobbyScene.Build);
     }
 }

@@ -93,7 +93,8 @@ public static class ScreenItems
             {
                 if (!HasCaption(go))
                 {
-                    AddWorld(items, go.name, true, renderer, camera);
+                    Texture art = renderer.sharedMaterial == null ? null : renderer.sharedMaterial.mainTexture;
+                    AddWorld(items, art == null || string.IsNullOrEmpty(art.name) ? go.name : go.name + " (" + art.name + ")", true, renderer, camera);
                 }
             }
             else

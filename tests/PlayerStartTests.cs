@@ -7,6 +7,8 @@ public class PlayerStartTests
     private static PlayerSession StartPlayer(out string data)
     {
         EngineLoop.Reset();
+        // No web service here: the install id request goes to a closed loopback port and fails quietly.
+        System.Environment.SetEnvironmentVariable("TELLEREN_DATA_URL", "http://127.0.0.1:9/DataRequest.aspx");
         data = Path.Combine(Path.GetTempPath(), "nyn-test-" + Path.GetRandomFileName());
         return new PlayerSession(data);
     }
@@ -32,9 +34,11 @@ public class PlayerStartTests
         player.Run("wait 6");
         Assert.Contains("No 'High Scores' on the screen", player.Run("click High Scores"));
         Assert.False(player.Ended);
+        SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatsType.Jokers_Played, 1);
         player.Run("click Quit");
+        SharedCode.LeaderBoardStats.ResetArray();
         Assert.True(player.Ended);
         Assert.True(EngineLoop.HasQuit);
-        Assert.True(File.Exists(Path.Combine(data, "PlayerPrefs.txt")));
+        Assert.Contains("LeaderBoardStats", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
     }
 }

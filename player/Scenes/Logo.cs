@@ -11,7 +11,7 @@ public static class LogoScene
             SceneKit.BlankMaterial(Color.white, "studio logo"));
         new GameObject("LogoScreen").AddComponent<LogoScreen>().m_Background = background;
 
-        SceneKit.AddAppGlobal();
+        AddInObjects(SceneKit.AddAppGlobal().m_WebInterfacePrefab.transform);
 
         MusicController music = new GameObject("MusicController").AddComponent<MusicController>();
         music.m_AudioClips = new[] { SceneKit.BlankClip("Menu"), SceneKit.BlankClip("Postgame") };
@@ -20,5 +20,19 @@ public static class LogoScene
         LoadScreen load = new GameObject("LoadScreen").AddComponent<LoadScreen>();
         load.GetComponent<GUITexture>().texture = SceneKit.BlankTexture();
         load.m_GUIStyle_Caption = new GUIStyle();
+    }
+
+    // The add-in objects ride on AppGlobal's WebInterface prefab, so they are made once and live across scenes
+    // with it: AddInsManager (store, validation, its message box), StoreKitValidationDialog, and AdBannerManager
+    // with its placeholder banner, hidden until DoorAnimater shows it on the game's doors.
+    static void AddInObjects(Transform web)
+    {
+        SceneKit.MakeObject("AddInsManager", web, Vector3.zero).AddComponent<AddInsManager>().m_MessageStyle = new GUIStyle();
+        StoreKitValidationDialog dialog = SceneKit.MakeObject("StoreKitValidationDialog", web, new Vector3(0, 0, -2)).AddComponent<StoreKitValidationDialog>();
+        dialog.m_Caption = SceneKit.Caption("Caption", string.Empty, dialog.transform, Vector3.zero);
+        AdBannerManager ads = SceneKit.MakeObject("AdBannerManager", web, Vector3.zero).AddComponent<AdBannerManager>();
+        ads.m_Banner = SceneKit.Quad("Ad Banner", ads.transform, new Vector3(0, 2.15f, -1), 3.2f, 0.5f, SceneKit.BlankMaterial(Color.white, "ad banner")).gameObject;
+        ads.m_Banner.SetActive(false);
+        EngineLoop.MakePrefab(web.gameObject);
     }
 }

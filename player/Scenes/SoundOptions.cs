@@ -7,9 +7,9 @@ public static class SoundOptionsScene
     {
         SceneKit.MakeCamera();
         SceneKit.Caption("Title", "Audio", null, new Vector3(0, 1.8f, 0));
-        SceneKit.Caption("Label", "Sound Effects", null, new Vector3(-0.8f, 0.4f, 0));
 
-        MeshRenderer box = SceneKit.Quad("Sound Switch", null, new Vector3(1.2f, 0.4f, 0), 0.6f, 0.6f, null);
+        // The switch shows as "Sound Effects (on)" or "(off)": the checkbox's picture.
+        MeshRenderer box = SceneKit.Quad("Sound Effects", null, new Vector3(0, 0.4f, 0), 0.6f, 0.6f, null);
         Clickable3DObject clickable = box.gameObject.AddComponent<Clickable3DObject>();
         clickable.m_CameraTag = string.Empty;
         Clickable3DCheckbox checkbox = box.gameObject.AddComponent<Clickable3DCheckbox>();

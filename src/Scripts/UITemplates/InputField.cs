@@ -82,7 +82,7 @@ public class InputField : MonoBehaviour
             else if ((ch == '\n') | (ch == '\r'))
             {
                 // Enter/Return
-                SendComplete(m_InputTarget.text);
+                SendComplete(m_Value);
                 Hide();
             }
             else

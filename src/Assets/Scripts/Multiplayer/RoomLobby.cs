@@ -152,6 +152,12 @@ public class RoomLobby : MonoBehaviour
         {
             if (players != null && PhotonNetwork.inRoom)
             {
+                // A player who left the room gives up the row (its OnDisable forgets the player)
+                if (m_RoomPlayers[i].m_PhotonPlayer != null && System.Array.IndexOf(players, m_RoomPlayers[i].m_PhotonPlayer) < 0)
+                {
+                    m_RoomPlayers[i].gameObject.SetActive(false);
+                }
+
                 if (m_RoomPlayers[i].m_PhotonPlayer == null)
                 {
                     PhotonPlayer nextPlayer = null;
