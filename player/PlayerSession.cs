@@ -12,6 +12,7 @@ public class PlayerSession
     public const int FramesPerSecond = 30;
     private const int SettleFrames = 5;
     private const int DragFrames = 10;
+    private const float DragPixelsPerFrame = 4;
 
     private readonly StringBuilder m_Output = new StringBuilder();
 
@@ -131,6 +132,7 @@ public class PlayerSession
         Frames(SettleFrames);
     }
 
+    // Drags from the lowest item showing the first text (a card in the hand, when the pile shows the same card).
     private void Drag(string arg)
     {
         ScreenItem from = null, to = null;
@@ -139,7 +141,7 @@ public class PlayerSession
             int end = arg.IndexOf('"', 1);
             if (end > 0)
             {
-                from = ScreenItems.Find(arg.Substring(1, end - 1), Print);
+                from = ScreenItems.Find(arg.Substring(1, end - 1), Print, true);
                 to = from == null ? null : ScreenItems.Find(Unquote(arg.Substring(end + 1).Trim()), Print);
             }
         }
@@ -149,7 +151,7 @@ public class PlayerSession
             string[] words = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 1; i < words.Length && to == null; i++)
             {
-                from = ScreenItems.Find(string.Join(" ", words, 0, i), null);
+                from = ScreenItems.Find(string.Join(" ", words, 0, i), null, true);
                 to = from == null ? null : ScreenItems.Find(Unquote(string.Join(" ", words, i, words.Length - i)), null);
             }
             if (to == null)
@@ -166,13 +168,23 @@ public class PlayerSession
         Frames(1);
         Input.SetMouse(from.Point, true);
         Frames(1);
-        for (int i = 1; i <= DragFrames; i++)
-        {
-            Input.SetMouse(from.Point + (to.Point - from.Point) * (i / (float)DragFrames), true);
-            Frames(1);
-        }
+        // Up (or down) to the target's height, then across: a hand's drag, slow enough (DragPixelsPerFrame) for the
+        // game to see it start, and off the first item straight, not across its neighbours.
+        Vector3 corner = new Vector3(from.Point.x, to.Point.y, 0);
+        MoveMouse(from.Point, corner);
+        MoveMouse(corner, to.Point);
         Input.SetMouse(to.Point, false);
         Frames(SettleFrames);
+    }
+
+    private void MoveMouse(Vector3 from, Vector3 to)
+    {
+        int steps = Math.Max(DragFrames / 2, (int)Math.Ceiling(Vector3.Distance(from, to) / DragPixelsPerFrame));
+        for (int i = 1; i <= steps; i++)
+        {
+            Input.SetMouse(from + (to - from) * (i / (float)steps), true);
+            Frames(1);
+        }
     }
 
     private static string Unquote(string text)

@@ -16,6 +16,7 @@ public static class SceneTable
         EngineLoop.AddScene("ProfileOptions", ProfileOptionsScene.Build);
         EngineLoop.AddScene("PlayerRecords", PlayerRecordsScene.Build);
         EngineLoop.AddScene("PlayerAwards", PlayerAwardsScene.Build);
+        EngineLoop.AddScene("GamePlay", GamePlayScene.Build);
         EngineLoop.AddScene("GameOptions", GameOptionsScene.Build);
         EngineLoop.AddScene("Help", HelpScene.Build);
         EngineLoop.AddScene("Credits", CreditsScene.Build);

@@ -15,6 +15,8 @@ public class ScreenItem
 
 public static class ScreenItems
 {
+    private static readonly List<Bounds> s_Covers = new List<Bounds>();
+
     // The scene name, then what shows, top to bottom; clickable items start with [*].
     public static string Show()
     {
@@ -34,11 +36,53 @@ public static class ScreenItems
         {
             camera = Camera.allCameras[0];
         }
+        s_Covers.Clear();
         foreach (GameObject go in EngineLoop.AllGameObjects())
         {
-            if (go.activeInHierarchy && camera != null)
+            Renderer renderer = go.GetComponent<Renderer>();
+            if (go.activeInHierarchy && renderer != null && renderer.enabled && go.GetComponent<TextMesh>() == null && go.GetComponentInParent<PlayingCard>() == null)
+            {
+                s_Covers.Add(renderer.bounds);
+            }
+        }
+        List<(PlayingCard card, Renderer picture, string text)> cards = new List<(PlayingCard, Renderer, string)>();
+        foreach (GameObject go in EngineLoop.AllGameObjects())
+        {
+            PlayingCard card = go.GetComponent<PlayingCard>();
+            if (go.activeInHierarchy && camera != null && card != null)
+            {
+                Renderer picture;
+                string text = CardFace(card, out picture);
+                if (text != null)
+                {
+                    cards.Add((card, picture, text));
+                }
+            }
+            else if (go.activeInHierarchy && camera != null)
             {
                 AddObject(items, go, camera);
+            }
+        }
+        foreach (var shown in cards)
+        {
+            // A card shows at a point of it no nearer card covers (a hand shows each card's edge); a card stacked
+            // under another one (the pile) does not show.
+            Bounds b = shown.picture.bounds;
+            float[] steps = { 0.5f, 0.3f, 0.7f, 0.1f, 0.9f };
+            Vector3? point = null;
+            bool stacked = cards.Exists(other => other.card != shown.card && other.picture.bounds.center.z < b.center.z
+                && Mathf.Abs(other.picture.bounds.center.x - b.center.x) + Mathf.Abs(other.picture.bounds.center.y - b.center.y) < 0.05f);
+            for (int i = 0; i < steps.Length * steps.Length && point == null && !stacked && !Covered(b); i++)
+            {
+                Vector3 p = new Vector3(b.min.x + b.size.x * steps[i % steps.Length], b.min.y + b.size.y * steps[i / steps.Length], b.center.z);
+                if (!cards.Exists(other => other.card != shown.card && other.picture.bounds.center.z < p.z && Inside(other.picture.bounds, p)))
+                {
+                    point = camera.WorldToScreenPoint(p);
+                }
+            }
+            if (point != null)
+            {
+                Add(items, shown.text, IsClickable(shown.card.gameObject), point.Value);
             }
         }
         foreach (GUIDrawn drawn in GUI.Drawn)
@@ -59,12 +103,6 @@ public static class ScreenItems
     private static void AddObject(List<ScreenItem> items, GameObject go, Camera camera)
     {
         Renderer renderer = go.GetComponent<Renderer>();
-        PlayingCard card = go.GetComponent<PlayingCard>();
-        if (card != null)
-        {
-            AddCard(items, card, camera);
-            return;
-        }
         if (go.GetComponentInParent<PlayingCard>() != null)
         {
             return;     // card backs and outlines show as their card
@@ -109,24 +147,33 @@ public static class ScreenItems
         }
     }
 
-    private static void AddCard(List<ScreenItem> items, PlayingCard card, Camera camera)
+    // What a card shows (its face, the suit of a suit card or of the suit-only card over a Joker, or its back) and the picture showing it.
+    private static string CardFace(PlayingCard card, out Renderer picture)
     {
-        Renderer face = card.GetComponent<Renderer>();
-        bool clickable = IsClickable(card.gameObject);
-        if (card.m_faceUp && face != null && face.enabled)
+        picture = card.GetComponent<Renderer>();
+        if (card.m_faceUp && card.m_overrideSuit != PlayingCard.Suit.NoSuit)
         {
-            AddWorld(items, card.m_rank == PlayingCard.Rank.Joker ? "Joker" : card.m_rank + " of " + card.m_suit, clickable, face, camera);
-            return;
+            return card.m_overrideSuit.ToString().Replace("_Center", " (chosen)");
+        }
+        if (card.m_faceUp && picture.enabled)
+        {
+            return card.m_suit >= PlayingCard.Suit.Hearts_Center && card.m_suit < PlayingCard.Suit.NoSuit ? card.m_suit.ToString().Replace("_Center", string.Empty)
+                : card.m_rank == PlayingCard.Rank.Joker ? "Joker" : card.m_rank + " of " + card.m_suit;
         }
         foreach (PlayingCardBack back in card.GetComponentsInChildren<PlayingCardBack>())
         {
-            Renderer renderer = back.GetComponent<Renderer>();
-            if (renderer != null && renderer.enabled)
+            picture = back.GetComponent<Renderer>();
+            if (picture.enabled)
             {
-                AddWorld(items, "card back", clickable, renderer, camera);
-                return;
+                return "card back";
             }
         }
+        return null;
+    }
+
+    private static bool Inside(Bounds b, Vector3 p)
+    {
+        return p.x >= b.min.x && p.x <= b.max.x && p.y >= b.min.y && p.y <= b.max.y;
     }
 
     private static bool HasCaption(GameObject go)
@@ -175,7 +222,16 @@ public static class ScreenItems
 
     private static void AddWorld(List<ScreenItem> items, string text, bool clickable, Renderer renderer, Camera camera)
     {
-        Add(items, text, clickable, camera.WorldToScreenPoint(renderer.bounds.center));
+        if (!Covered(renderer.bounds))
+        {
+            Add(items, text, clickable, camera.WorldToScreenPoint(renderer.bounds.center));
+        }
+    }
+
+    // Whether a nearer flat picture (a panel, a dialog, a summary) hides the whole box.
+    private static bool Covered(Bounds b)
+    {
+        return s_Covers.Exists(c => c.center.z < b.center.z && c.min.x <= b.min.x && c.max.x >= b.max.x && c.min.y <= b.min.y && c.max.y >= b.max.y);
     }
 
     private static void Add(List<ScreenItem> items, string text, bool clickable, Vector3 point)
@@ -188,8 +244,9 @@ public static class ScreenItems
     }
 
     // The item showing text: exact (case-insensitive), else the only one it starts, else the only one containing it.
-    // Clickable items win ties. Reports why nothing was found when report is given.
-    public static ScreenItem Find(string text, Action<string> report)
+    // Clickable items win ties; of items showing the same text the first (top) one, or the lowest when lowest is set.
+    // Reports why nothing was found when report is given.
+    public static ScreenItem Find(string text, Action<string> report, bool lowest = false)
     {
         List<ScreenItem> items = Gather().OrderByDescending(item => item.Clickable).ToList();
         string wanted = text.Trim().ToLowerInvariant();
@@ -202,7 +259,7 @@ public static class ScreenItems
                 string shown = item.Text.ToLowerInvariant();
                 if (stage == 0 ? shown == wanted : stage == 1 ? shown.StartsWith(wanted) : shown.Contains(wanted))
                 {
-                    found = found ?? item;
+                    found = lowest || found == null ? item : found;
                     if (!names.Contains(item.Text))
                     {
                         names.Add(item.Text);

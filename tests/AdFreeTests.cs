@@ -84,9 +84,26 @@ public class AdFreeTests
         AddIns.Load(true);
         AddIns.ClearAttempts();
         PlayerSession player = new PlayerSession(data);
+        ProfileScreen.LoadProfiles(true);
         player.Run("wait 6");
         Assert.Equal("Splash", EngineLoop.LoadedScene);
         return player;
+    }
+
+    // From the main menu into a match against the computer, through a new profile.
+    static string BeginMatch(PlayerSession player)
+    {
+        player.Run("click Start Game");
+        player.Run("click New Profile");
+        player.Run("type Ann");
+        player.Run("click OK");
+        player.Run("click Ann");
+        player.Run("click Classic");
+        player.Run("click Easy");
+        player.Run("click Begin Match");
+        player.Run("wait 4");
+        Assert.Equal("GamePlay", EngineLoop.LoadedScene);
+        return player.Run("screen");
     }
 
     // Frames with real time between them (the web service answers on its own threads) until the event log has text.
@@ -117,6 +134,7 @@ public class AdFreeTests
             Assert.False(AdBannerManager.KillIfPurchased());
             Assert.NotNull(AdBannerManager.mSelf);
             Assert.Contains("[*] Ad Free", player.Run("screen"));
+            Assert.Contains("    (ad banner)", BeginMatch(player));                       // on the game's doors
             player.Run("quit");
         }
     }
@@ -153,6 +171,7 @@ public class AdFreeTests
             finally
             {
                 GoogleIAB.TestAnswersPaid = false;
+                GoogleIAB.consumeProduct("adfree_nyn2");                              // the store forgets the test's purchase
             }
             Assert.Contains("Validating Purchase...", player.Run("screen"));
             WaitForLog(player, "HandleValdationResponse = failed");
@@ -165,7 +184,6 @@ public class AdFreeTests
             string screen = player.Run("screen");
             Assert.DoesNotContain("Validation", screen);
             Assert.Contains("[*] Ad Free", screen);
-            GoogleIAB.consumeProduct("adfree_nyn2");                                  // the store forgets the test's purchase
             player.Run("quit");
         }
     }
@@ -179,6 +197,7 @@ public class AdFreeTests
         Assert.Equal(1, AddIns.GetPurchasedAddins(AddIns.AddInType.adfree_nyn2));
         Assert.DoesNotContain("Ad Free", player.Run("screen"));
         Assert.Null(AdBannerManager.mSelf);
+        Assert.DoesNotContain("ad banner", BeginMatch(player));
         player.Run("quit");
 
         data = NewDataFolder();

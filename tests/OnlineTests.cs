@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -13,7 +12,7 @@ using Xunit;
 // player processes (the engine and the scripts keep static state), each driven through its standard input.
 public class OnlineTests : IDisposable
 {
-    static readonly string Bin = Path.GetDirectoryName(typeof(OnlineTests).Assembly.Location);     // tests/bin/<Config>/net48
+    static readonly string Bin = Path.GetDirectoryName(new Uri(typeof(OnlineTests).Assembly.CodeBase).LocalPath);     // tests/bin/<Config>/net48
 
     // A process whose output lines are collected as they come.
     class Program : IDisposable
@@ -36,7 +35,7 @@ public class OnlineTests : IDisposable
             m_Process.BeginOutputReadLine();
         }
 
-        // Lines not read yet, once one contains text (or after 60 s).
+        // The lines not read yet, up to the first containing text (waits up to 60 s for it).
         public string ReadUntil(string text)
         {
             Stopwatch clock = Stopwatch.StartNew();
@@ -52,38 +51,32 @@ public class OnlineTests : IDisposable
                         return read;
                     }
                 }
-                Thread.Sleep(20);
+                Thread.Sleep(10);
             }
             throw new TimeoutException("no '" + text + "' from the process; got:\n" + string.Join("\n", m_Lines.Skip(m_Read)));
         }
 
-        // The player: runs the commands and returns what they printed (an unknown command marks the end).
-        public string Run(params string[] commands)
+        // The player: Send writes the commands, Read returns what they printed (an unknown command marks the end).
+        public void Send(params string[] commands)
         {
-            string sync = "sync" + (++m_Sync);
-            foreach (string command in commands.Concat(new[] { sync }))
+            foreach (string command in commands.Concat(new[] { "sync" + (++m_Sync) }))
             {
                 m_Process.StandardInput.WriteLine(command);
             }
             m_Process.StandardInput.Flush();
-            string output = ReadUntil("Unknown command '" + sync + "'");
-            return output.Substring(0, output.LastIndexOf("> " + sync));
         }
 
-        // Runs half-second waits until the screen shows text (the other process's messages come in real time).
-        public string Until(string text)
+        public string Read()
         {
-            string screen = string.Empty;
-            for (int i = 0; i < 40; i++)
-            {
-                screen = Run("wait 0.5", "screen");
-                if (screen.Contains(text))
-                {
-                    return screen;
-                }
-                Thread.Sleep(50);
-            }
-            throw new TimeoutException("no '" + text + "' on the screen:\n" + screen);
+            string output = ReadUntil("Unknown command 'sync" + m_Sync + "'");
+            output = output.Substring(0, output.LastIndexOf("> sync" + m_Sync));
+            return string.Join("\n", output.Split('\n').Where(line => !line.StartsWith("> ")));      // without the echoed commands
+        }
+
+        public string Run(params string[] commands)
+        {
+            Send(commands);
+            return Read();
         }
 
         public void Dispose()
@@ -102,10 +95,7 @@ public class OnlineTests : IDisposable
 
     public OnlineTests()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        m_Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        m_Port = FreePort();
         string relay = Path.GetFullPath(Path.Combine(Bin, "../../../../stubs/Photon/Relay/bin", new DirectoryInfo(Bin).Parent.Name, "net48/PhotonRelay.exe"));
         Assert.True(File.Exists(relay), relay + " is not built");
         m_Relay = new Program(relay, "--port " + m_Port, m_Port);
@@ -118,13 +108,303 @@ public class OnlineTests : IDisposable
         m_Relay.Dispose();
     }
 
-    // A player process on a fresh data folder, at the main menu.
-    Program StartPlayer(int port)
+    static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    // A new user's way to the lobby: the main menu, a profile, an offline match and its Pause menu's Quit.
+    Program StartInLobby(string profile, int port)
     {
         string data = Path.Combine(Path.GetTempPath(), "nyn-test-" + Path.GetRandomFileName());
         Program player = new Program(Path.Combine(Bin, "player.exe"), "--data \"" + data + "\"", port);
         m_Players.Add(player);
-        player.Run("wait 6");
+        player.Run("wait 6", "click Start Game", "click New Profile", "type " + profile, "click OK", "click " + profile, "click Classic",
+            "click Normal", "click Begin Match", "wait 2", "click Pause", "click Quit", "wait 1");
         return player;
+    }
+
+    // Every player runs half a second of frames at once, as devices would.
+    void Step()
+    {
+        m_Players.ForEach(p => p.Send("wait 0.5"));
+        m_Players.ForEach(p => p.Read());
+    }
+
+    // Steps all players until who's screen shows one of the texts; returns that screen.
+    string Until(Program who, params string[] texts)
+    {
+        return Until(who, screen => texts.Any(screen.Contains), texts[0]);
+    }
+
+    string Until(Program who, Func<string, bool> shows, string what)
+    {
+        string screen = string.Empty;
+        for (int i = 0; i < 300; i++)
+        {
+            screen = who.Run("screen");
+            if (shows(screen))
+            {
+                return screen;
+            }
+            Step();
+        }
+        throw new TimeoutException("no " + what + " on the screen:\n" + screen);
+    }
+
+    // The screen's items without the clickable marks.
+    static string[] Lines(string screen)
+    {
+        return screen.Split('\n').Select(line => line.Length > 4 ? line.Substring(4) : line).ToArray();
+    }
+
+    // Create Match with Match Type Online and seats Total Players; returns the host's name from RoomLobby.
+    string Host(Program host, int seats)
+    {
+        host.Run("click Create Match");
+        for (int i = seats; i < 4; i++)
+        {
+            host.Run("click Total Players <");
+        }
+        host.Run("click OK");
+        return Lines(Until(host, " (Host)")).First(line => line.EndsWith(" (Host)")).Replace(" (Host)", string.Empty);
+    }
+
+    // The guest joins the host's room (its row's Join, or Join Any Match) and the host starts the match; returns
+    // the host's and the guest's names.
+    string[] StartMatch(Program host, Program guest, int seats, string join = "Join")
+    {
+        string hostName = Host(host, seats);
+        Until(guest, hostName);
+        guest.Run("click " + join);
+        string room = Until(guest, "Waiting for the host");
+        string guestName = Lines(room).First(line => line.StartsWith("Guest") && !line.EndsWith("(Host)"));
+        Until(host, "[*] Start Match");
+        host.Run("click Start Match");
+        return new[] { hostName, guestName };
+    }
+
+    static readonly string[] Suits = { "Hearts", "Diamonds", "Spades", "Clubs" };
+    static readonly string[] Ranks = { "Ace", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine", "Ten", "Jack", "Queen", "King" };
+
+    static bool IsCard(string line)
+    {
+        string[] words = line.Split(new[] { " of " }, StringSplitOptions.None);
+        return line == "Joker" || words.Length == 2 && Ranks.Contains(words[0]) && Suits.Contains(words[1]);
+    }
+
+    // The pile's top card shows beside the deck; the other faces showing are the player's own hand.
+    static string PileTop(string screen)
+    {
+        string[] lines = Lines(screen);
+        int deck = Array.IndexOf(lines, "(deck)");
+        return deck >= 0 && deck + 1 < lines.Length ? lines[deck + 1] : null;
+    }
+
+    static string[] Hand(string screen)
+    {
+        string[] lines = Lines(screen);
+        int top = Array.IndexOf(lines, "(deck)") + 1;
+        return lines.Where((line, i) => i != top && IsCard(line)).ToArray();
+    }
+
+    // A user's moves on this screen: the Last Card pattern pressed, a suit when asked, else a card that matches
+    // the pile top dragged onto it, else a draw from the deck (out of turn, nothing happens).
+    static string[] Moves(string screen)
+    {
+        string[] pattern = Lines(screen).Where(line => new[] { "(Red)", "(Green)", "(Blue)", "(Yellow)" }.Contains(line)).ToArray();
+        if (pattern.Length > 0)
+        {
+            return pattern.Select(colour => "click " + colour.Trim('(', ')')).ToArray();
+        }
+        if (screen.Contains("Choose a Suit"))
+        {
+            return new[] { "click Hearts" };
+        }
+        string top = PileTop(screen);
+        if (top == null || Hand(screen).Length == 0)
+        {
+            return new[] { "wait 0.5" };
+        }
+        string[] words = top.Split(new[] { " of " }, StringSplitOptions.None);
+        string[] hand = Hand(screen);
+        string card = hand.FirstOrDefault(c => c.StartsWith(words[0] + " of ") || c.EndsWith(" of " + words.Last()) || c.StartsWith("Jack") || c == "Joker");
+        // No match: draw, or, when three progress blocks make any card playable (the deck then refuses), play the last one.
+        return card != null ? new[] { "drag \"" + card + "\" \"" + top + "\"" }
+            : new[] { "click deck", "drag \"" + hand.Last() + "\" \"" + top + "\"" };
+    }
+
+    // Every player makes its moves and runs a second, until who's screen shows a line or chat log entry starting
+    // with one of the texts; returns it. The guest never falls behind the host: when the host drags a card (some
+    // three seconds of frames) the guest waits as long, so the host's messages find it ready, as on two devices.
+    string Play(Program who, params string[] texts)
+    {
+        return Play(who, entry => texts.Any(entry.StartsWith), texts[0]);
+    }
+
+    string Play(Program who, Func<string, bool> wanted, string what)
+    {
+        string screen = string.Empty;
+        for (int i = 0; i < 300; i++)
+        {
+            screen = who.Run("screen");
+            string line = Lines(screen).SelectMany(l => l.Split(new[] { " / " }, StringSplitOptions.None)).FirstOrDefault(wanted);
+            if (line != null)
+            {
+                return line;
+            }
+            string[][] moves = m_Players.Select(p => Moves(p.Run("screen"))).ToArray();
+            bool hostDrags = moves[0].Any(move => move.StartsWith("drag"));
+            for (int p = 0; p < m_Players.Count; p++)
+            {
+                m_Players[p].Send(moves[p].Concat(new[] { p > 0 && hostDrags ? "wait 4" : "wait 1" }).ToArray());
+            }
+            m_Players.ForEach(p => p.Read());
+        }
+        throw new TimeoutException("no " + what + " on the screen:\n" + screen);
+    }
+
+    [Fact]
+    public void CreateMatchOnlineShowsTheRoomLobbyAsHost()
+    {
+        Program alice = StartInLobby("Alice", m_Port);
+        Assert.StartsWith("GameLobby", alice.Run("screen"));
+        m_Relay.ReadUntil("in lobby");
+
+        alice.Run("click Create Match");
+        string[] dialog = Lines(alice.Run("screen"));
+        foreach (string shown in new[] { "Match Settings", "Match Type", "Online", "Difficulty", "Normal", "Game Type", "Classic", "Total Players", "4", "OK", "Cancel" })
+        {
+            Assert.Contains(shown, dialog);
+        }
+        alice.Run("click Game Type >", "click Difficulty >", "click Total Players <");
+        dialog = Lines(alice.Run("screen"));
+        Assert.Contains("Elimination", dialog);
+        Assert.Contains("Hard", dialog);
+        Assert.Contains("3", dialog);
+
+        alice.Run("click OK");
+        string room = Until(alice, " (Host)");
+        Assert.StartsWith("RoomLobby", room);
+        Assert.Contains("1 / 3", room);
+        Assert.Contains("Waiting for atleast 1 more player", room);
+        Assert.DoesNotContain("Start Match", room);
+    }
+
+    [Fact]
+    public void SecondPlayerListsTheRoomAndJoinsIt()
+    {
+        Program alice = StartInLobby("Alice", m_Port);
+        Program bob = StartInLobby("Bob", m_Port);
+        string host = Host(alice, 2);
+
+        string[] list = Lines(Until(bob, "In Lobby"));
+        int row = Array.IndexOf(list, host);
+        Assert.Equal(new[] { host, "Classic", "In Lobby", "1/2", "Join" }, list.Skip(row).Take(5));
+
+        bob.Run("click Join");
+        string bobRoom = Until(bob, "Waiting for the host to start the match.");
+        Assert.StartsWith("RoomLobby", bobRoom);
+        Assert.Contains(host + " (Host)", bobRoom);
+        Assert.Contains("2 / 2", bobRoom);
+        Assert.DoesNotContain("Start Match", bobRoom);
+        string guest = Lines(bobRoom).First(line => line.StartsWith("Guest") && !line.EndsWith("(Host)"));
+
+        string aliceRoom = Until(alice, "[*] Start Match");
+        Assert.Contains(host + " (Host)", aliceRoom);
+        Assert.Contains("\n    " + guest + "\n", aliceRoom);
+        Assert.Contains("Waiting for you to start the match.", aliceRoom);
+    }
+
+    [Fact]
+    public void StartedMatchPlaysTheSameOnBoth()
+    {
+        Program alice = StartInLobby("Alice", m_Port);
+        Program bob = StartInLobby("Bob", m_Port);
+        string[] names = StartMatch(alice, bob, 3, "Join Any Match");
+
+        // The same deal, each hand face up at its own bottom, the empty seat an AI.
+        Func<string, bool> dealt = screen => Hand(screen).Length == 5 && IsCard(PileTop(screen) ?? string.Empty);
+        string bobScreen = string.Empty;
+        string aliceScreen = Until(alice, screen => dealt(screen) && dealt(bobScreen = bob.Run("screen")), "deal on both");
+        Assert.StartsWith("GamePlay", aliceScreen);
+        Assert.StartsWith("GamePlay", bobScreen);
+        Assert.Contains("CPU 3", aliceScreen);
+        Assert.Contains("CPU 3", bobScreen);
+        Assert.Contains(names[1], aliceScreen);
+        Assert.Contains(names[0], bobScreen);
+        Assert.Equal(PileTop(aliceScreen), PileTop(bobScreen));
+        Assert.Equal(5, Hand(aliceScreen).Length);
+        Assert.Equal(5, Hand(bobScreen).Length);
+        Assert.NotEqual(Hand(aliceScreen), Hand(bobScreen));
+
+        // A card Bob plays shows on Alice's screen; the AI's turns show on both.
+        string flip = PileTop(aliceScreen);     // the deal's last card, turned onto the pile in the dealer's name
+        Until(alice, Play(bob, entry => entry.StartsWith(names[1] + " played a") && !entry.EndsWith(" " + flip), "card of Bob's"));
+        Until(bob, Play(alice, "CPU 3 played a", "CPU 3 draws"));
+    }
+
+    [Fact]
+    public void PlayerLeavingMidMatchBecomesAnAI()
+    {
+        Program alice = StartInLobby("Alice", m_Port);
+        Program bob = StartInLobby("Bob", m_Port);
+        string[] names = StartMatch(alice, bob, 2);
+        Until(bob, " deals ");
+
+        bob.Run("click Pause", "click Quit", "wait 1");
+        Assert.StartsWith("GameLobby", bob.Run("screen"));
+        string screen = Until(alice, names[1] + " has left the match");
+        string cpu = Lines(screen).Single(line => line.StartsWith("CPU ") && line.Length <= 5);
+        Assert.DoesNotContain(names[1], Lines(screen));
+        Play(alice, cpu + " played a", cpu + " draws");
+    }
+
+    [Fact]
+    public void BackLeavesTheRoomThenTheLobby()
+    {
+        Program alice = StartInLobby("Alice", m_Port);
+        Program bob = StartInLobby("Bob", m_Port);
+        string host = Host(alice, 2);
+        Until(bob, host);
+        bob.Run("click Join");
+        string guest = Lines(Until(bob, "Waiting for the host")).First(line => line.StartsWith("Guest") && !line.EndsWith("(Host)"));
+        Until(alice, "[*] Start Match");
+
+        bob.Run("click Back");
+        string lobby = Until(bob, "1/2");
+        Assert.StartsWith("GameLobby", lobby);
+        string room = Until(alice, "Waiting for atleast 1 more player");
+        Assert.DoesNotContain(guest, room);
+        Assert.Contains("1 / 2", room);
+
+        bob.Run("click Back");
+        Assert.StartsWith("Splash", bob.Run("screen"));
+    }
+
+    [Fact]
+    public void WithNoRelayTheOfflineMatchStillStarts()
+    {
+        Program carol = StartInLobby("Carol", FreePort());
+        string lobby = carol.Run("wait 1", "screen");
+        Assert.StartsWith("GameLobby", lobby);
+        Assert.Contains("No joinable matches found.", lobby);
+
+        carol.Run("click Join Any Match", "click Create Match", "click Match Type >", "click Total Players <", "click Total Players <", "click OK", "wait 4");
+        string screen = carol.Run("screen");
+        Assert.StartsWith("GamePlay", screen);
+        Assert.Contains("Carol", screen);
+        Assert.Single(Lines(screen), line => line.StartsWith("CPU ") && line.Length <= 5);
+    }
+
+    [Fact]
+    public void InviteFriendsHandsTheMessageToTheSmsComposer()
+    {
+        Program alice = StartInLobby("Alice", m_Port);
+        Assert.Contains("SMS composer: Lets play Nuke your Neighbor!", alice.Run("click Invite Friends"));
     }
 }

@@ -28,10 +28,10 @@ public static class LogoScene
     static void AddInObjects(Transform web)
     {
         SceneKit.MakeObject("AddInsManager", web, Vector3.zero).AddComponent<AddInsManager>().m_MessageStyle = new GUIStyle();
-        StoreKitValidationDialog dialog = SceneKit.MakeObject("StoreKitValidationDialog", web, new Vector3(0, 0, -2)).AddComponent<StoreKitValidationDialog>();
+        StoreKitValidationDialog dialog = SceneKit.MakeObject("StoreKitValidationDialog", web, new Vector3(0, 0, -9.5f)).AddComponent<StoreKitValidationDialog>();
         dialog.m_Caption = SceneKit.Caption("Caption", string.Empty, dialog.transform, Vector3.zero);
         AdBannerManager ads = SceneKit.MakeObject("AdBannerManager", web, Vector3.zero).AddComponent<AdBannerManager>();
-        ads.m_Banner = SceneKit.Quad("Ad Banner", ads.transform, new Vector3(0, 2.15f, -1), 3.2f, 0.5f, SceneKit.BlankMaterial(Color.white, "ad banner")).gameObject;
+        ads.m_Banner = SceneKit.Quad("Ad Banner", ads.transform, new Vector3(0, 2.45f, -3.5f), 3.2f, 0.3f, SceneKit.BlankMaterial(Color.white, "ad banner")).gameObject;
         ads.m_Banner.SetActive(false);
         EngineLoop.MakePrefab(web.gameObject);
     }

@@ -815,7 +815,8 @@ public partial class PlayingCard : MonoBehaviour, System.IComparable<PlayingCard
 			else
 			{
 				LastCardDialog.mSelf.ShowPattern();
-				return;
+				if(LastCardDialog.mSelf.m_IsVisible)
+					return;
 			}
 		}
 		HandleCardPlayed_End();

@@ -642,7 +642,7 @@ public class Deck : MonoBehaviour
 		// remove random card and add to new list until old deck is empty
 		while (deck.Count > 0)
 		{
-			int r = UnityEngine.Random.Range(0, deck.Count - 1);
+			int r = UnityEngine.Random.Range(0, deck.Count);
 			deck[r].Reset();
 			newDeck.Add(deck[r]);
 			deck.RemoveAt(r);
@@ -687,7 +687,7 @@ public class Deck : MonoBehaviour
 		
 		while (pile.Count > 0)
 		{
-			int r = UnityEngine.Random.Range(0, pile.Count - 1);
+			int r = UnityEngine.Random.Range(0, pile.Count);
 			deck.Add(pile[r]);
 			pile.RemoveAt(r);
 		}

@@ -33,6 +33,13 @@ public class IconFrameMeter : MonoBehaviour
 
     void Update()
     {
+        // The turn clock stands still while the game is paused
+        if(PauseButton.GamePaused)
+        {
+            m_TurnTimeStarted += Time.deltaTime;
+            return;
+        }
+
         float tTempLeft = TurnTimeElaped;
 
         if(m_Material != null)

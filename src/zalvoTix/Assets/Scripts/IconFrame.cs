@@ -149,6 +149,11 @@ public class IconFrame : MonoBehaviour
 		}
 	}
 
+	void OnDestroy()
+	{
+		mCpuNameIndex = 0;
+	}
+
 	public void SetScreenName(string screenName) {
 		m_ScreenName = screenName;
 		m_TextMesh_Name.text = screenName;
