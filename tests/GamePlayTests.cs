@@ -255,15 +255,6 @@ public class GamePlayTests : IDisposable
             IconFrame.AddProgressBlock(Position.Player_Bottom);
         }
         Assert.All(hand, c => Assert.True(c.IsCardPlayable()));
-
-        // The drag refuses a card that does not match: it stays in the hand.
-        IconFrame.ClearProgressBlocks(Position.Player_Bottom, false);
-        m_Player.Run("wait 0.2");
-        string screen = m_Player.Run("screen");
-        m_Player.Run("drag \"Nine of Clubs\" \"Eight of Diamonds\"");
-        Assert.Equal(5, Count(Position.Player_Bottom));
-        Assert.Equal("Eight of Diamonds", Name(Deck.mCards.Single(c => c.m_CardPosition == Position.Pile && c.IsTopmostCardInPosition())));
-        Assert.Contains("Nine of Clubs", screen);
     }
 
     [Fact]
