@@ -1,9 +1,11 @@
 // One run of the game: the commands of the player (wait, screen, click, drag, key, type, quit) on the engine loop.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 
 public class PlayerSession
@@ -15,6 +17,8 @@ public class PlayerSession
     private const float DragPixelsPerFrame = 4;
 
     private readonly StringBuilder m_Output = new StringBuilder();
+    private readonly Stopwatch m_Clock = Stopwatch.StartNew();
+    private long m_LastFrame;
 
     public bool Ended { get; private set; }
 
@@ -107,11 +111,18 @@ public class PlayerSession
         return TakeOutput();
     }
 
-    // Runs frames until count is done or the game has quit.
+    // Runs frames until count is done or the game has quit. In a room, two players in two processes keep step as two
+    // devices do: no frame comes before its time.
     public void Frames(int count)
     {
         for (int i = 0; i < count && !Ended; i++)
         {
+            long rest = m_LastFrame + 1000 / FramesPerSecond - m_Clock.ElapsedMilliseconds;
+            if (PhotonNetwork.inRoom && rest > 0)
+            {
+                Thread.Sleep((int)rest);
+            }
+            m_LastFrame = m_Clock.ElapsedMilliseconds;
             EngineLoop.Frame();
             Ended = EngineLoop.HasQuit;
         }

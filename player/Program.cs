@@ -1,5 +1,7 @@
 // The start: the Unity player's part. Builds the scenes, runs the frames, reads commands from standard input.
 using System;
+using System.Collections.Concurrent;
+using System.Threading;
 using UnityEngine;
 
 public static class Program
@@ -25,10 +27,19 @@ public static class Program
         Console.WriteLine("Commands: " + PlayerSession.Commands);
         Console.Write(session.TakeOutput());
 
+        // In a room the game runs on between commands, as on a device; elsewhere it waits for the next command.
+        BlockingCollection<string> lines = new BlockingCollection<string>();
+        new Thread(() => { for (string read; (read = Console.ReadLine()) != null; lines.Add(read)) { } lines.CompleteAdding(); }) { IsBackground = true }.Start();
         bool echo = Console.IsInputRedirected;
         string line;
-        while (!session.Ended && (line = Console.ReadLine()) != null)
+        while (!session.Ended && !lines.IsCompleted)
         {
+            if (!lines.TryTake(out line, PhotonNetwork.inRoom ? 0 : Timeout.Infinite))
+            {
+                session.Frames(1);
+                Console.Write(session.TakeOutput());
+                continue;
+            }
             if (echo)
             {
                 Console.WriteLine("> " + line);

@@ -108,11 +108,18 @@ public class GamePlayTests : IDisposable
         m_Player.Run("click Resume");
         Assert.DoesNotContain("Resume", m_Player.Run("screen"));
 
-        // The match: rounds, their summaries and Continue, until three rad symbols end it.
+        // The match: rounds, their summaries ("Uploading Stats..." sends the stats to Play Games) and Continue, until
+        // three rad symbols end it.
+        PlayGameServices.Scores.Clear();
+        bool uploading = false;
         for (int i = 0; i < 4000 && !(screen = m_Player.Run("screen")).Contains("[*] Next Match"); i++)
         {
+            uploading |= screen.Contains("Uploading Stats...");
             m_Player.Run(screen.Contains("[*] Continue") ? "click Continue" : Move(screen));
         }
+        m_Player.Run("wait 5");
+        Assert.True(uploading);
+        Assert.Equal(SharedCode.LeaderBoardStats.GetValue(SharedCode.LeaderBoardStats.StatsType.Last_Cards_Won), PlayGameServices.Scores["leaderboard_last_cards_won"]);
         Assert.Contains("MATCH SUMMARY", screen);
         string winner = Lines(screen).Single(line => line.EndsWith(" wins the match!")).Replace(" wins the match!", string.Empty);
         Assert.Equal(3, IconFrame.CountActiveRadSymbols(Globals.mPlayers.Single(p => IconFrame.GetScreenName(p.m_CardPosition) == winner).m_CardPosition));
@@ -134,6 +141,17 @@ public class GamePlayTests : IDisposable
         string[] records = Lines(m_Player.Run("screen"));
         Assert.Contains(records, line => line.StartsWith("Matches Played") && line.EndsWith(": 2"));
         Assert.Contains(records, line => line.StartsWith("Rounds Played") && !line.EndsWith(": 0"));
+
+        // The fastest Last Card time (seconds with a fraction) survives a restart.
+        long fastest = SharedCode.LeaderBoardStats.GetValue(SharedCode.LeaderBoardStats.StatsType.Fastest_Last_Card_Easy);
+        Assert.NotEqual(0, fastest % 1000);
+        m_Player.Run("quit");
+        EngineLoop.Reset();
+        SharedCode.LeaderBoardStats.ResetArray();
+        m_Player = new PlayerSession(data);
+        m_Player.Run("wait 6");
+        m_Player.Run("click Start Game");
+        Assert.Equal(fastest, SharedCode.LeaderBoardStats.GetValue(SharedCode.LeaderBoardStats.StatsType.Fastest_Last_Card_Easy));
     }
 
     // ---- the rules, on a table dealt through the scene and then arranged ----------------------------------

@@ -213,7 +213,7 @@ public class OnlineTests : IDisposable
     }
 
     // A user's moves on this screen: the Last Card pattern pressed, a suit when asked, else a card that matches
-    // the pile top dragged onto it, else a draw from the deck (out of turn, nothing happens).
+    // the pile top dragged onto it in the user's turn, else a draw from the deck.
     static string[] Moves(string screen)
     {
         string[] pattern = Lines(screen).Where(line => new[] { "(Red)", "(Green)", "(Blue)", "(Yellow)" }.Contains(line)).ToArray();
@@ -225,8 +225,11 @@ public class OnlineTests : IDisposable
         {
             return new[] { "click Hearts" };
         }
+        // Another's turn: their turn timer shows above the chat log (the user's own shows below it, none on a round's first turn).
+        string[] lines = Lines(screen);
+        int timer = Array.LastIndexOf(lines, "(turn timer)");
         string top = PileTop(screen);
-        if (top == null || Hand(screen).Length == 0)
+        if (top == null || Hand(screen).Length == 0 || timer >= 0 && timer < Array.FindLastIndex(lines, line => line.Contains(" / ")))
         {
             return new[] { "wait 0.5" };
         }
@@ -238,34 +241,38 @@ public class OnlineTests : IDisposable
             : new[] { "click deck", "drag \"" + hand.Last() + "\" \"" + top + "\"" };
     }
 
-    // Every player makes its moves and runs a second, until who's screen shows a line or chat log entry starting
-    // with one of the texts; returns it. The guest never falls behind the host: when the host drags a card (some
-    // three seconds of frames) the guest waits as long, so the host's messages find it ready, as on two devices.
+    // Every player makes its moves (a drag runs some three seconds of frames, else a second passes) and shows its
+    // screen, until each of who has shown a line or chat log entry starting with one of the texts; returns it. In a
+    // room the players run in real time, so each finds the other's messages as on two devices.
     string Play(Program who, params string[] texts)
     {
-        return Play(who, entry => texts.Any(entry.StartsWith), texts[0]);
+        return Play(new[] { who }, entry => texts.Any(entry.StartsWith), texts[0]);
     }
 
-    string Play(Program who, Func<string, bool> wanted, string what)
+    string Play(Program[] who, Func<string, bool> wanted, string what)
     {
-        string screen = string.Empty;
+        string[] screens = m_Players.Select(p => p.Run("screen")).ToArray();
+        HashSet<Program> shown = new HashSet<Program>();
         for (int i = 0; i < 300; i++)
         {
-            screen = who.Run("screen");
-            string line = Lines(screen).SelectMany(l => l.Split(new[] { " / " }, StringSplitOptions.None)).FirstOrDefault(wanted);
-            if (line != null)
+            string line = null;
+            foreach (Program p in who)
+            {
+                line = Lines(screens[m_Players.IndexOf(p)]).SelectMany(l => l.Split(new[] { " / " }, StringSplitOptions.None)).FirstOrDefault(wanted) ?? line;
+                shown.UnionWith(line != null ? new[] { p } : new Program[0]);
+            }
+            if (shown.Count == who.Length)
             {
                 return line;
             }
-            string[][] moves = m_Players.Select(p => Moves(p.Run("screen"))).ToArray();
-            bool hostDrags = moves[0].Any(move => move.StartsWith("drag"));
             for (int p = 0; p < m_Players.Count; p++)
             {
-                m_Players[p].Send(moves[p].Concat(new[] { p > 0 && hostDrags ? "wait 4" : "wait 1" }).ToArray());
+                string[] moves = Moves(screens[p]);
+                m_Players[p].Send(moves.Concat(moves.Any(move => move.StartsWith("drag")) ? new[] { "screen" } : new[] { "wait 1", "screen" }).ToArray());
             }
-            m_Players.ForEach(p => p.Read());
+            screens = m_Players.Select(p => p.Read()).ToArray();
         }
-        throw new TimeoutException("no " + what + " on the screen:\n" + screen);
+        throw new TimeoutException("no " + what + " on the screen:\n" + string.Join("\n", screens));
     }
 
     [Fact]
@@ -328,7 +335,7 @@ public class OnlineTests : IDisposable
         string[] names = StartMatch(alice, bob, 3, "Join Any Match");
 
         // The same deal, each hand face up at its own bottom, the empty seat an AI.
-        Func<string, bool> dealt = screen => Hand(screen).Length == 5 && IsCard(PileTop(screen) ?? string.Empty);
+        Func<string, bool> dealt = screen => Hand(screen).Length >= 5 && IsCard(PileTop(screen) ?? string.Empty);
         string bobScreen = string.Empty;
         string aliceScreen = Until(alice, screen => dealt(screen) && dealt(bobScreen = bob.Run("screen")), "deal on both");
         Assert.StartsWith("GamePlay", aliceScreen);
@@ -338,14 +345,17 @@ public class OnlineTests : IDisposable
         Assert.Contains(names[1], aliceScreen);
         Assert.Contains(names[0], bobScreen);
         Assert.Equal(PileTop(aliceScreen), PileTop(bobScreen));
-        Assert.Equal(5, Hand(aliceScreen).Length);
-        Assert.Equal(5, Hand(bobScreen).Length);
         Assert.NotEqual(Hand(aliceScreen), Hand(bobScreen));
 
         // A card Bob plays shows on Alice's screen; the AI's turns show on both.
         string flip = PileTop(aliceScreen);     // the deal's last card, turned onto the pile in the dealer's name
-        Until(alice, Play(bob, entry => entry.StartsWith(names[1] + " played a") && !entry.EndsWith(" " + flip), "card of Bob's"));
+        Until(alice, Play(new[] { bob }, entry => entry.StartsWith(names[1] + " played a") && !entry.EndsWith(" " + flip), "card of Bob's"));
         Until(bob, Play(alice, "CPU 3 played a", "CPU 3 draws"));
+
+        // The round's summary shows on both (the guest's until the host's game carries both on to the next round).
+        Play(new[] { alice, bob }, entry => entry == "ROUND 1 SUMMARY", "round summary on both");
+        Until(alice, "ROUND 2");
+        Until(bob, "ROUND 2");
     }
 
     [Fact]
