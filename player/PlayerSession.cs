@@ -112,7 +112,8 @@ public class PlayerSession
     }
 
     // Runs frames until count is done or the game has quit. In a room, two players in two processes keep step as two
-    // devices do: no frame comes before its time.
+    // devices do: no frame comes before its time, and frames that came late are made up at once, as a device's game
+    // time keeps to the clock when its frames slow down.
     public void Frames(int count)
     {
         for (int i = 0; i < count && !Ended; i++)
@@ -122,7 +123,7 @@ public class PlayerSession
             {
                 Thread.Sleep((int)rest);
             }
-            m_LastFrame = m_Clock.ElapsedMilliseconds;
+            m_LastFrame = PhotonNetwork.inRoom ? m_LastFrame + 1000 / FramesPerSecond : m_Clock.ElapsedMilliseconds;
             EngineLoop.Frame();
             Ended = EngineLoop.HasQuit;
         }

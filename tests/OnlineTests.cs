@@ -213,7 +213,8 @@ public class OnlineTests : IDisposable
     }
 
     // A user's moves on this screen: the Last Card pattern pressed, a suit when asked, else a card that matches
-    // the pile top dragged onto it in the user's turn, else a draw from the deck.
+    // the pile top dragged onto it in the user's turn, else a draw from the deck; as a person, a moment after the
+    // screen shows the turn (the other device may still be moving the cards that gave it).
     static string[] Moves(string screen)
     {
         string[] pattern = Lines(screen).Where(line => new[] { "(Red)", "(Green)", "(Blue)", "(Yellow)" }.Contains(line)).ToArray();
@@ -223,7 +224,7 @@ public class OnlineTests : IDisposable
         }
         if (screen.Contains("Choose a Suit"))
         {
-            return new[] { "click Hearts" };
+            return new[] { "wait 1", "click Hearts" };
         }
         // Another's turn: their turn timer shows above the chat log (the user's own shows below it, none on a round's first turn).
         string[] lines = Lines(screen);
@@ -237,8 +238,8 @@ public class OnlineTests : IDisposable
         string[] hand = Hand(screen);
         string card = hand.FirstOrDefault(c => c.StartsWith(words[0] + " of ") || c.EndsWith(" of " + words.Last()) || c.StartsWith("Jack") || c == "Joker");
         // No match: draw, or, when three progress blocks make any card playable (the deck then refuses), play the last one.
-        return card != null ? new[] { "drag \"" + card + "\" \"" + top + "\"" }
-            : new[] { "click deck", "drag \"" + hand.Last() + "\" \"" + top + "\"" };
+        return card != null ? new[] { "wait 1", "drag \"" + card + "\" \"" + top + "\"" }
+            : new[] { "wait 1", "click deck", "drag \"" + hand.Last() + "\" \"" + top + "\"" };
     }
 
     // Every player makes its moves (a drag runs some three seconds of frames, else a second passes) and shows its
