@@ -1,6 +1,7 @@
 // The start: the Unity player's part. Builds the scenes, runs the frames, reads commands from standard input.
 using System;
 using System.Collections.Concurrent;
+using System.Runtime.InteropServices;
 using System.Threading;
 using UnityEngine;
 
@@ -51,7 +52,12 @@ public static class Program
             Console.Write(session.Run("quit"));
         }
         Console.Out.Flush();
-        Environment.Exit(0);
+        // The process ends here, PlayerPrefs saved, as a device's player does: HttpQueue's threads still waiting on
+        // an unreachable web service would hold Mono's Environment.Exit.
+        _exit(0);
         return 0;
     }
+
+    [DllImport("libc")]
+    private static extern void _exit(int status);
 }

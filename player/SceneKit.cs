@@ -88,7 +88,8 @@ public static class SceneKit
         return textMesh;
     }
 
-    // A MainMenuButton: a 3.2 x 0.7 button face with its caption, clicked through its Clickable3DObject.
+    // A MainMenuButton: a 3.2 x 0.7 button face with its caption, clicked through its Clickable3DObject (a "Back"
+    // button also answers the Back key, Escape).
     public static MainMenuButton MenuButton(Transform menu, string caption, Vector3 localPosition)
     {
         MeshRenderer face = Quad(caption + " Button", menu, localPosition, 3.2f, 0.7f, BlankMaterial(new Color(0.2f, 0.3f, 0.6f)));
@@ -98,6 +99,7 @@ public static class SceneKit
         button.m_AudioClip_Pressed = BlankClip("MenuButtonPress");
         Clickable3DObject clickable = face.gameObject.AddComponent<Clickable3DObject>();
         clickable.m_CameraTag = string.Empty;
+        clickable.m_ReceivesBackEvent = caption == "Back";
         return button;
     }
 

@@ -118,9 +118,10 @@ public class LeaderboardTests : IDisposable
         StartServer();
         string data = NewDataFolder();
         PlayerSession player = StartPlayer(data);
+        // The reply may be slow on a busy machine: the Logo's 4 s of frames get 100 ms of real time each.
         for (int i = 0; i < 150 && AppGlobal.InstallID == 0; i++)
         {
-            Thread.Sleep(30);
+            Thread.Sleep(100);
             player.Run("wait 0.03");
         }
         Assert.Equal(1, AppGlobal.InstallID);

@@ -158,4 +158,19 @@ public class OptionsTests
         Assert.Equal("Splash", EngineLoop.LoadedScene);
         Assert.Contains("[*] Help & Options", Screen(player));
     }
+
+    [Fact]
+    public void TheBackKeyTakesTheScreenBack()
+    {
+        PlayerSession player = StartAtGameOptions(NewDataFolder());
+        player.Run("click Audio");
+        player.Run("key Escape");
+        Assert.Equal("GameOptions", EngineLoop.LoadedScene);
+        player.Run("key Escape");
+        Assert.Equal("Splash", EngineLoop.LoadedScene);
+        // Only a screen's Back button answers the key: on the main menu it neither quits nor moves.
+        player.Run("key Escape");
+        Assert.Equal("Splash", EngineLoop.LoadedScene);
+        Assert.False(player.Ended);
+    }
 }

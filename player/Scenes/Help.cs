@@ -49,6 +49,7 @@ public static class HelpScene
         SceneKit.Caption("Caption", caption, face.transform, new Vector3(0, 0, -0.05f));
         Clickable3DObject clickable = face.gameObject.AddComponent<Clickable3DObject>();
         clickable.m_CameraTag = string.Empty;
+        clickable.m_ReceivesBackEvent = caption == "Back";
         return clickable;
     }
 }

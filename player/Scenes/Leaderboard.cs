@@ -13,6 +13,7 @@ public static class LeaderboardScene
         Clickable3DObject signIn = ProfilesScene.Button("Sign In", "Sign In", null, new Vector3(-2.5f, -1.9f, 0), 2f);
         Clickable3DObject join = ProfilesScene.Button("Join", "Join", null, new Vector3(0, -1.9f, 0), 2f);
         Clickable3DObject back = ProfilesScene.Button("Back", "Back", null, new Vector3(2.5f, -1.9f, 0), 2f);
+        back.m_ReceivesBackEvent = true;
         signIn.m_Text = signIn.GetComponentInChildren<TextMesh>();
         MeshRenderer bar = SceneKit.Quad("ScrollBar", null, new Vector3(3.75f, 0.45f, 0), 0.3f, 1.3f, SceneKit.BlankMaterial(Color.gray, "scroll bar"));
         MeshRenderer knob = SceneKit.Quad("ScrollBarButton", bar.transform, new Vector3(0, 0, -0.1f), 1f, 0.3f / 1.3f, SceneKit.BlankMaterial(Color.white, "scroll button"));
