@@ -259,7 +259,7 @@ public static class ScreenItems
                 string shown = item.Text.ToLowerInvariant();
                 if (stage == 0 ? shown == wanted : stage == 1 ? shown.StartsWith(wanted) : shown.Contains(wanted))
                 {
-                    found = lowest || found == null ? item : found;
+                    found = found == null || (lowest && item.Clickable == found.Clickable) ? item : found;
                     if (!names.Contains(item.Text))
                     {
                         names.Add(item.Text);

@@ -481,6 +481,20 @@ public class GamePlayTests : IDisposable
     }
 
     [Fact]
+    public void AMessageHiddenEarlyLeavesNoTimerForTheNextOnItsText()
+    {
+        Table(ProfileScreen.GameType.Classic, ProfileScreen.Difficulty.Normal);
+        ScrollingText3D text;
+        Assert.True(EffectManager.GetAvailableScrollingText(out text));
+        text.ShowScrolling("SKIPPED", Vector3.zero, new Vector2(0f, 0.015f), 1f);
+        EffectManager.HideActiveScrollingText();
+        Assert.True(EffectManager.GetAvailableScrollingText(out text) && text.Caption == "SKIPPED");
+        text.ShowBouncingStatic("WINNER", Vector3.zero, new Vector2(0f, 0.012f), 0.6f);
+        m_Player.Run("wait 1.5");
+        Assert.True(text.IsActive);
+    }
+
+    [Fact]
     public void ShuffleCanPutAnyCardOnTop()
     {
         Table(ProfileScreen.GameType.Classic, ProfileScreen.Difficulty.Normal);

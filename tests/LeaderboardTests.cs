@@ -150,6 +150,9 @@ public class LeaderboardTests : IDisposable
         screen = player.Run("screen");
         Assert.Contains("memberh", screen);
         Assert.DoesNotContain("membera", screen);
+        ScreenLeaderboard.mSelf.m_ScrollBar.SetPositionForPercentage(0);
+        player.Run("wait 0.1");
+        Assert.Contains("membera", player.Run("screen"));
 
         player.Run("click Back");
         Assert.StartsWith("Splash", player.Run("screen"));

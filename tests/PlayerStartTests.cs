@@ -25,6 +25,9 @@ public class PlayerStartTests
         {
             Assert.Contains("[*] " + caption + "\n", screen + "\n");
         }
+        // A button pressed and left before the release still gets its up, as a finger leaving it would.
+        player.Run("drag Leaderboard \"Start Game\"");
+        Assert.StartsWith("Leaderboard", player.Run("screen"));
     }
 
     [Fact]

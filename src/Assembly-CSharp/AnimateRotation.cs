@@ -36,6 +36,7 @@ public class AnimateRotation : MonoBehaviour
 	private void OnEnable ()
 	{
         m_Transform.localRotation = m_DefaultRotation;
+        m_rotationSpeed = m_InitialRotationSpeed;
 
 		if (m_Alternate)
 		{

@@ -163,7 +163,7 @@ public class AtlasSprite : MonoBehaviour
 
     public static Material GetAtlasMaterialForName(string atlasName)
     {
-        string assetPath = mAssetFolder + "/" + atlasName + "/" + atlasName + ".mat";
+        string assetPath = mAssetFolder + "/" + atlasName + "/" + atlasName;
         assetPath = assetPath.Replace("\\", "/");
         assetPath = assetPath.Replace("Resources/", string.Empty);
         return Resources.Load(assetPath) as Material;

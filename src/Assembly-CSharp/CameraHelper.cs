@@ -104,7 +104,7 @@ public class CameraHelper : MonoBehaviour
 		return null;
 	}
 	
-	void OnDestory ()
+	void OnDestroy ()
 	{
 		mAllCameras = null;
 	}

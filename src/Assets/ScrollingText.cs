@@ -62,6 +62,7 @@ public class ScrollingText : MonoBehaviour {
     }
 
     public void ShowScrolling(string caption, Vector3 origin, Vector2 velocity, float lifeTimeInSeconds) {
+        CancelInvoke();
         SwitchVisibility(true);
 		m_GUIMessageBox.Caption = caption;
         m_LocalTransform.position = origin;
@@ -71,6 +72,7 @@ public class ScrollingText : MonoBehaviour {
     }
 
     public void ShowFlashingTimed(string caption, Vector3 position, int totalFlashes, float lifeTimeInSeconds) {
+        CancelInvoke();
         m_Behavior = Behavior.FlashingTimed;
         SwitchVisibility(true);
 		m_GUIMessageBox.Caption = caption;
@@ -84,6 +86,7 @@ public class ScrollingText : MonoBehaviour {
     }
 
     public void ShowFlashingStatic(string caption, Vector3 position, float secondsPerSwitch) {
+        CancelInvoke();
         m_Behavior = Behavior.FlashingStatic;
         SwitchVisibility(true);
 		m_GUIMessageBox.Caption = caption;
@@ -94,6 +97,7 @@ public class ScrollingText : MonoBehaviour {
     }
 
     public void ShowBouncingStatic(string caption, Vector3 position, Vector2 velocity, float secondsPerSwitch) {
+        CancelInvoke();
         m_Behavior = Behavior.Bouncing;
         SwitchVisibility(true);
 		m_GUIMessageBox.Caption = caption;
@@ -129,9 +133,9 @@ public class ScrollingText : MonoBehaviour {
 
     private void SwitchDirectionAndInvoke() {
         if (m_SecondsPerSwitch > 0f) {
-            if (m_LastBounce + m_SecondsPerSwitch < Time.realtimeSinceStartup) {
+            if (m_LastBounce + m_SecondsPerSwitch < Time.time) {
                 SwitchDirection();
-                m_LastBounce = Time.realtimeSinceStartup;
+                m_LastBounce = Time.time;
             }
         }
         else {
@@ -140,6 +144,7 @@ public class ScrollingText : MonoBehaviour {
     }
 
     public void Hide() {
+        CancelInvoke();
 		m_Behavior = Behavior.Stopped;
         m_SecondsPerSwitch = 0.0f;
         SwitchVisibility(false);

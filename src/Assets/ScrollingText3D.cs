@@ -78,6 +78,7 @@ public class ScrollingText3D : MonoBehaviour {
     }
 
     public void ShowScrolling(string caption, Vector3 origin, Vector2 velocity, float lifeTimeInSeconds) {
+        CancelInvoke();
         SwitchVisibility(true);
 		Caption = caption;
         m_LocalTransform.position = origin;
@@ -87,6 +88,7 @@ public class ScrollingText3D : MonoBehaviour {
     }
 
     public void ShowFlashingTimed(string caption, Vector3 position, int totalFlashes, float lifeTimeInSeconds) {
+        CancelInvoke();
         m_Behavior = Behavior.FlashingTimed;
         SwitchVisibility(true);
 		Caption = caption;
@@ -100,6 +102,7 @@ public class ScrollingText3D : MonoBehaviour {
     }
 
     public void ShowFlashingStatic(string caption, Vector3 position, float secondsPerSwitch) {
+        CancelInvoke();
         m_Behavior = Behavior.FlashingStatic;
         SwitchVisibility(true);
 		Caption = caption;
@@ -110,6 +113,7 @@ public class ScrollingText3D : MonoBehaviour {
     }
 
     public void ShowBouncingStatic(string caption, Vector3 position, Vector2 velocity, float secondsPerSwitch) {
+        CancelInvoke();
         m_Behavior = Behavior.Bouncing;
         SwitchVisibility(true);
 		Caption = caption;
@@ -146,9 +150,9 @@ public class ScrollingText3D : MonoBehaviour {
 
     private void SwitchDirectionAndInvoke() {
         if (m_SecondsPerSwitch > 0f) {
-            if (m_LastBounce + m_SecondsPerSwitch < Time.realtimeSinceStartup) {
+            if (m_LastBounce + m_SecondsPerSwitch < Time.time) {
                 SwitchDirection();
-                m_LastBounce = Time.realtimeSinceStartup;
+                m_LastBounce = Time.time;
             }
         }
         else {
@@ -157,6 +161,7 @@ public class ScrollingText3D : MonoBehaviour {
     }
 
     public void Hide() {
+        CancelInvoke();
         SwitchVisibility(false);
 		m_Behavior = Behavior.Stopped;
         m_SecondsPerSwitch = 0.0f;

@@ -224,7 +224,7 @@ public class Clickable3DObject : MonoBehaviour
 	{
 		if (m_DownAudioClip != null)
 		{
-			if (SharedCode.GameOptions.mSoundOn)
+			if (SharedCode.GameOptions.mSoundOn && !m_BypassAudio)
 			{
 				AudioSource.PlayClipAtPoint(m_DownAudioClip, m_Transform.position, SharedCode.GameOptions.SoundVolume);
 			}
@@ -430,8 +430,18 @@ public class Clickable3DObject : MonoBehaviour
 				}
 				else if (m_Pressed)
 				{
+					if (m_UpOnBoundsExit)
+					{
+						gameObject.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+					}
+
 					m_Pressed = false;
 					SetMaterial(m_Pressed);
+
+					if (OnMouseUp != null && m_UpOnBoundsExit)
+					{
+						OnMouseUp(this, 0);
+					}
 				}
 			}
         }

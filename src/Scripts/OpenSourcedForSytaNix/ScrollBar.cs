@@ -196,7 +196,7 @@ public class ScrollBar : MonoBehaviour {
 			switch( m_ScrollDirection )
 			{
 				case ScrollDirection.Vertical:
-					pos.y = m_Bottom + ( m_scrollHeight * percentage ) + offset;
+					pos.y = m_Top - ( m_scrollHeight * percentage ) - offset;
 					if( pos.y > m_Top )
 					{
 						pos.y = m_Top;

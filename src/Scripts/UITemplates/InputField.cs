@@ -84,6 +84,7 @@ public class InputField : MonoBehaviour
                 // Enter/Return
                 SendComplete(m_Value);
                 Hide();
+                break;
             }
             else
             {

@@ -123,7 +123,7 @@ public class ScreenFade : MonoBehaviour
 
 	public void StartFadeOut(string levelToLoad,float speed)
 	{
-		StartFadeOut(levelToLoad,speed,m_ShowTips ? GetTip() : string.Empty);
+		StartFadeOut(levelToLoad,speed,m_ShowTips && m_Tips != null ? GetTip() : string.Empty);
 	}
 	public void StartFadeOut(string levelToLoad,float speed,string forceTip)
 	{

@@ -19,7 +19,7 @@ public class LoadScreen : MonoBehaviour
     {
         if (instance != null)
         {
-            Destroy(instance);
+            Destroy(instance.gameObject);
         }
 
         instance = this;

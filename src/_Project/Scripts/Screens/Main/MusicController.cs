@@ -127,6 +127,8 @@ public class MusicController : MonoBehaviour
             return;
         }
 
+        Play(clip, true);
+
         if (mSelf.m_State == State.None)
         {
 			mSelf.m_AudioSource.volume = 0;
@@ -134,7 +136,6 @@ public class MusicController : MonoBehaviour
 
         mSelf.m_State = State.FadingIn;
         mSelf.m_FadeSpeed = fadeSpeed;
-        Play(clip, true);
     }
 
     public static void StartFadeOut(float fadeSpeed)

@@ -68,10 +68,11 @@ public class SpriteSheetAnimator : MonoBehaviour
 	
 	public void ApplySourceRectForFrame()
 	{
-		int col = m_CurrentFrame % m_Columns;
-		int row = m_CurrentFrame / m_Columns;
+		int columns = Mathf.Max(m_Columns, 1);
+		int col = m_CurrentFrame % columns;
+		int row = m_CurrentFrame / columns;
        
-        Vector2 scale = new Vector2(1.0f / m_Columns,1.0f / m_Rows);
+        Vector2 scale = new Vector2(1.0f / columns,1.0f / Mathf.Max(m_Rows, 1));
 		Vector2 offset = new Vector2(col * scale.x,1.0f - scale.y - (row * scale.y));
 				
 		if(m_Material != null)
@@ -149,7 +150,7 @@ public class SpriteSheetAnimator : MonoBehaviour
                         else
                         {
                             m_AlternateSwitch = false;
-                            m_CurrentFrame++;
+                            m_CurrentFrame = Mathf.Min(m_CurrentFrame + 1, m_TotalFrames - 1);
                         }
                     }
                     else
@@ -159,7 +160,7 @@ public class SpriteSheetAnimator : MonoBehaviour
                         else
                         {
                             m_AlternateSwitch = true;
-                            m_CurrentFrame--;
+                            m_CurrentFrame = Mathf.Max(m_CurrentFrame - 1, 0);
                         }
                     } 
                 break;
