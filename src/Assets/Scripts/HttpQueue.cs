@@ -123,6 +123,7 @@ public class HttpQueue
         {
             m_Thread = new Thread(new ThreadStart(Post));
             m_Thread.SetApartmentState(ApartmentState.STA);
+            Status = InterfaceStatus.Started;
             m_Thread.Start();
         }
 
@@ -240,7 +241,7 @@ public class HttpQueue
                 if (m_ErrorsOccured && Application.isEditor && m_sbParams != null)
                 {
                     Debug.Log("Check \"" + Application.dataPath + "/HttpErrorLog.txt\" for more detail.");
-                    System.IO.File.AppendAllText(Application.dataPath + "\\HttpErrorLog.txt", "Time: " + DateTime.Now.ToString() + "\n URL: \n" + m_url + "?" + m_sbParams.ToString() + "\n");
+                    System.IO.File.AppendAllText(Application.dataPath + "/HttpErrorLog.txt", "Time: " + DateTime.Now.ToString() + "\n URL: \n" + m_url + "?" + m_sbParams.ToString() + "\n");
                 }
 
                 if (Application.isEditor)                

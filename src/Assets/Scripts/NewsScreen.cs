@@ -14,6 +14,7 @@ public class NewsScreen : MonoBehaviour {
         if(mWWW.progress == 1)
         {
             Debug.Log(mWWW.text);
+            mWWW.Dispose();
             enabled = false;
         }
 	}

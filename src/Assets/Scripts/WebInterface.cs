@@ -209,6 +209,11 @@ public class WebInterface : MonoBehaviour
     {
         WWW w = new WWW(uri);
         yield return w;
+        if (!string.IsNullOrEmpty(w.error))
+        {
+            w.Dispose();
+            yield break;
+        }
             
         Texture2D tex = new Texture2D(4, 4, TextureFormat.DXT1, false);
         w.LoadImageIntoTexture(tex);        
@@ -216,9 +221,10 @@ public class WebInterface : MonoBehaviour
 
         if (cacheLocally)
         {
-            fileName = Application.dataPath + "/avatar_" + playerID +"_"+ System.DateTime.Now.ToString("hh.mm.ss.ffff") + ".png";
+            fileName = Application.persistentDataPath + "/avatar_" + playerID +"_"+ System.DateTime.Now.ToString("hh.mm.ss.ffff") + ".png";
             System.IO.File.WriteAllBytes(fileName,w.bytes);            
         }        
+        w.Dispose();
         
         if(OnImageDownloadComplete != null)
             OnImageDownloadComplete(tex, playerID, fileName);

@@ -220,6 +220,7 @@ public class ScreenLeaderboard : MonoBehaviour {
 				int valWidth = 100;
 				Rect drawRect = new Rect(0,Screen.height - m_ValueScreenPositions[0].y,valWidth,20);
 				int rows = 0;
+				m_StatStyle.normal.textColor = Color.white;
 				for( int x = m_startingIndex;x < mDocStatistics.DocumentElement.ChildNodes.Count;x++ )
 				{
 					if( currentUserId > 0 )

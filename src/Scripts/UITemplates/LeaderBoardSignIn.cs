@@ -22,7 +22,7 @@ public class LeaderBoardSignIn : MonoBehaviour
     private Clickable3DObject[] m_SourceButtons;
     public delegate void OnSignInComplete_EventHandler(LeaderBoardSignIn sender, bool complete);
     public event OnSignInComplete_EventHandler OnSignInComplete;
-    void OnDestory()
+    void OnDestroy()
     {
         mSelf = null;
     }
@@ -110,7 +110,7 @@ public class LeaderBoardSignIn : MonoBehaviour
                 OnSignInComplete(this, true);
             }
         }
-        else if (results.Length > 0)
+        else if (results[0].Length > 0)
         {
             m_ErrorMessage.Show(results[0]);
         }
@@ -179,7 +179,7 @@ public class LeaderBoardSignIn : MonoBehaviour
         WWW w = new WWW(SharedCode.TELLEREN_Data, frm);
 
         yield return w;
-        SignInResult(username, w.text);
+        SignInResult(username, string.IsNullOrEmpty(w.error) ? w.text : string.Empty);
     }
 
     public void ValidateProfileName()

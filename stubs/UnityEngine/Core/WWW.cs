@@ -118,6 +118,12 @@ namespace UnityEngine
             }
         }
 
+        // Frees the reply (a request still running ends on its own thread).
+        public void Dispose()
+        {
+            m_Bytes = new byte[0];
+        }
+
         public void LoadImageIntoTexture(Texture2D tex)
         {
             if (m_Done && m_Bytes.Length > 0)
