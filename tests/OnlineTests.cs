@@ -412,6 +412,38 @@ public class OnlineTests : IDisposable
         Assert.Single(Lines(screen), line => line.StartsWith("CPU ") && line.Length <= 5);
     }
 
+    // A RoomLobby row given up by a player who left and reused for one who joined loads the new player's avatar
+    // (in this process: the row's own code, without the relay).
+    [Fact]
+    public void ReusedRoomPlayerRowLoadsTheNewPlayersAvatar()
+    {
+        UnityEngine.EngineLoop.Reset();
+        UnityEngine.EngineLoop.DataFolder = Path.Combine(Path.GetTempPath(), "nyn-test-" + Path.GetRandomFileName());
+        UnityEngine.GameObject row = new UnityEngine.GameObject("RoomPlayer");
+        RoomPlayer roomPlayer = row.AddComponent<RoomPlayer>();
+        roomPlayer.m_UserName = row.AddComponent<UnityEngine.TextMesh>();
+        roomPlayer.m_Icon = new UnityEngine.GameObject("Icon").AddComponent<UnityEngine.MeshRenderer>();
+        Func<string, UnityEngine.Texture> shown = avatar =>
+        {
+            PhotonPlayer player = (PhotonPlayer)Activator.CreateInstance(typeof(PhotonPlayer), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { false, 2, avatar }, null);
+            player.customProperties["avatarID"] = avatar;
+            PlayerAvatarList.mIconPaths[avatar] = "file:///nonexistent/" + avatar + ".png";
+            row.SetActive(true);
+            roomPlayer.SetPlayer(player);
+            UnityEngine.Texture before = roomPlayer.m_Icon.material.mainTexture;
+            for (int i = 0; i < 300 && roomPlayer.m_Icon.material.mainTexture == before; i++)
+            {
+                UnityEngine.EngineLoop.Frame();
+                Thread.Sleep(10);
+            }
+            row.SetActive(false);   // the player leaves
+            return roomPlayer.m_Icon.material.mainTexture;
+        };
+        UnityEngine.Texture first = shown("Avatar1");
+        Assert.NotNull(first);
+        Assert.NotSame(first, shown("Avatar2"));
+    }
+
     [Fact]
     public void InviteFriendsHandsTheMessageToTheSmsComposer()
     {

@@ -24,8 +24,8 @@ public class SharedCodeTests
     }
 
     [Theory]
-    [InlineData("Nuke your neighbor now", 8, "Nuke \nyour \nneighbor now ")]   // wraps before the word that fills the line
-    [InlineData("Game\nOver now", 4, "Game\nOver now ")]                     // a word's own line break is not doubled
+    [InlineData("Nuke your neighbor now", 8, "Nuke \nyour \nneighbor \nnow ")]   // wraps before the word that fills the line
+    [InlineData("Game\nOver now", 4, "Game\nOver \nnow ")]                        // a word's own line break is not doubled
     public void FormatCaptionBreaksLines(string caption, int maxCharsPerLine, string expected)
     {
         Assert.Equal(expected, SharedCode.FormatCaption(caption, maxCharsPerLine));
@@ -75,6 +75,55 @@ public class SharedCodeTests
         {
             SharedCode.LeaderBoardStats.ResetArray();
         }
+    }
+
+    [Fact]
+    public void TransmittedStatsCountOnlyInTheCombinedValue()
+    {
+        SharedCode.LeaderBoardStats.ResetArray();
+        try
+        {
+            SharedCode.LeaderBoardStats.SetValue(SharedCode.LeaderBoardStats.StatsType.Jokers_Played, 2f);
+            SharedCode.LeaderBoardStats.SetTransmittedValue(SharedCode.LeaderBoardStats.StatsType.Jokers_Played, 5f);
+            Assert.Equal(2, SharedCode.LeaderBoardStats.GetValue(SharedCode.LeaderBoardStats.StatsType.Jokers_Played));
+            Assert.Equal(7, SharedCode.LeaderBoardStats.GetValue(SharedCode.LeaderBoardStats.StatsType.Jokers_Played, true));
+        }
+        finally
+        {
+            SharedCode.LeaderBoardStats.SetTransmittedValue(SharedCode.LeaderBoardStats.StatsType.Jokers_Played, 0f);
+            SharedCode.LeaderBoardStats.ResetArray();
+        }
+    }
+
+    [Fact]
+    public void SavingProfileUsageStoresTheUnsavedUsageOnce()
+    {
+        NewPrefs();
+        SharedCode.AddIns.Load(true);
+        WebInterface saved = WebInterface.mSelf;
+        WebInterface.mSelf = new GameObject("WebInterface").AddComponent<WebInterface>();
+        try
+        {
+            SharedCode.AddIns.UseAddIn(SharedCode.AddIns.AddInType.adfree_nyn2, 2);
+            SharedCode.AddIns.Save_ProfileUsed();
+            Assert.Equal("<AddIns><adfree_nyn2>2</adfree_nyn2></AddIns>", SharedCode.Prefs_ReadXml(SharedCode.AddIns.PrefsKeyUsed));
+        }
+        finally
+        {
+            WebInterface.mSelf = saved;
+            SharedCode.AddIns.ResetAllValues();
+            ((System.Collections.IList)typeof(HttpQueue).GetField("mHttpJobs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();   // the upload it queued
+        }
+    }
+
+    [Fact]
+    public void RotateAxisTowardsPositionTurnsTheTransform()
+    {
+        NewPrefs();
+        Transform source = new GameObject("Pointer").transform;
+        // The target straight up is at 90 degrees about Z: a step of 30 turns the transform 30 and leaves -60.
+        Assert.Equal(-60f, SharedCode.RotateAxisTowardsPosition(SharedCode.Axis.Z, source, Vector3.up, 30f, 1f), 3);
+        Assert.Equal(30f, source.eulerAngles.z, 3);
     }
 
     [Theory]

@@ -674,8 +674,11 @@ public partial class PlayingCard : MonoBehaviour, System.IComparable<PlayingCard
 						HandLocation.mDeck_HandLocation.ToggleCardBack(false);
 					}
 					DrawCard(clickedByPosition);
-					Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Round]++;
-					Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Match]++;
+					if(clickedByPosition == Globals.CardPosition.Player_Bottom)
+					{
+						Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Round]++;
+						Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Match]++;
+					}
 					FaceUp = (clickedByPosition == Globals.CardPosition.Player_Bottom);
 				}
 			} 
@@ -1076,7 +1079,7 @@ public partial class PlayingCard : MonoBehaviour, System.IComparable<PlayingCard
 		//deal penalty cards to the next player
 		Globals.CardPosition penaltyPosition = Globals.GetNextPlayerPosition(1);
 
-		Player.InrementRoundStat(Player.RoundStats.TimesSkipped, penaltyPosition);
+		Player.InrementRoundStat(Player.RoundStats.TimesNuked, penaltyPosition);
 		Player.InrementRoundStat(Player.RoundStats.CardsDrawn, penaltyPosition, 5);
 		Deck.DealPenaltyCards(5, penaltyPosition, PlayingCard.PenaltyCardType.Joker);
 		

@@ -1025,8 +1025,8 @@ public class Deck : MonoBehaviour
 		
 		if (cardPosition == Globals.CardPosition.Player_Bottom)
 		{
-			Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Round]++;
-			Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Match]++;
+			Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Round] += cardsToDeal;
+			Player.mAwardStats[(int)Player.AwardStats.CardsDrawn_Match] += cardsToDeal;
 		}
 		for (int i = 0; i < cardsToDeal; i ++)
 		{
@@ -1094,7 +1094,7 @@ public class Deck : MonoBehaviour
 		
 		for (int i = 1; i < counts.Length; i ++)
 		{
-			if (counts[i] < lowestCount)
+			if (counts[i] > 0 && counts[i] < lowestCount)
 			{
 				lowestCount = counts[i];
 			}

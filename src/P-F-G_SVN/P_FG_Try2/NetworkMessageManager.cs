@@ -80,10 +80,13 @@ public class NetworkMessageManager : MonoBehaviour
 		RoomLobby.InitFromProperties();
 	}
 
-	void OnApplicationPause()
+	void OnApplicationPause(bool pauseStatus)
 	{
 		// Causes a disconnect in a match
-		GamePlayScreen.ExitToMenu();
+		if(pauseStatus)
+		{
+			GamePlayScreen.ExitToMenu();
+		}
 	}
 
 	void OnPhotonPlayerConnected(PhotonPlayer newPlayer)

@@ -1347,7 +1347,7 @@ public class Player : MonoBehaviour
             if (m_CardPosition == Globals.mCurrentPlayerPosition)
             {
                 // Scrub off a smidge, don't change the InAIButtonSpeed otherwise
-                m_ButtonAddDelay -= (int)(m_ButtonAddDelay * 0.02f);
+                m_ButtonAddDelay -= m_ButtonAddDelay * 0.02f;
             }
 
             m_LastButtonAdded = Time.time;

@@ -24,6 +24,7 @@ public class RoomPlayer : MonoBehaviour
     public void SetPlayer(PhotonPlayer player)
     {
         m_PhotonPlayer = player;
+        m_IconLoaded = false;
 
         if (m_PhotonPlayer == null)
         {

@@ -88,7 +88,7 @@ public class SharedCode : MonoBehaviour
 
         public static void SetTransmittedValue(StatsType type, float value)
         {
-            SetValue(type, value);
+            mTransmittedValues[(int)type] = value;
         }
 
         public static void SetValue(StatsType type, float value)
@@ -203,7 +203,7 @@ public class SharedCode : MonoBehaviour
             charsOnThisLine += words[i].Length;
             if (charsOnThisLine >= maxCharsPerLine || words[i].Contains("\n"))
             {
-                charsOnThisLine = 0;
+                charsOnThisLine = words[i].Length - words[i].LastIndexOf('\n') - 1;
                 if (!words[i].Contains("\n"))
                     result += "\n";
             }
@@ -1008,7 +1008,7 @@ public class SharedCode : MonoBehaviour
     }
 
     /// <summary>
-    /// Calculates the rotation of the given axis towards a target position using given deltaTime for speed calculations and returns the remaining angle difference (pass into DeltaAngle to wrap within 360 degrees)
+    /// Rotates the given axis of source towards a target position using given deltaTime for speed calculations and returns the remaining angle difference (pass into DeltaAngle to wrap within 360 degrees)
     /// </summary>
     /// <param name="sourcePosition">Source position.</param>
     /// <param name="targetPosition">Target position.</param>
@@ -1059,6 +1059,8 @@ public class SharedCode : MonoBehaviour
                 euler.z = newAngle;
                 break;
         }
+
+        source.eulerAngles = euler;
 
         return Mathf.DeltaAngle(targetAngle, newAngle);
     }
@@ -1584,7 +1586,7 @@ public class SharedCode : MonoBehaviour
                     {
                         int newValue = mAddIns_Used_Unsaved[i] + mAddIns_AppliedToProfiles[i];
 
-                        SetNodeValue(node, ((AddInType)i).ToString(), newValue.ToString());
+                        SetNodeValue(node, ((AddInType)i).ToString(), mAddIns_AppliedToProfiles[i].ToString());
 
                         int currentValue = 0;
 
