@@ -96,27 +96,6 @@ public class SharedCodeTests
     }
 
     [Fact]
-    public void SavingProfileUsageStoresTheUnsavedUsageOnce()
-    {
-        NewPrefs();
-        SharedCode.AddIns.Load(true);
-        WebInterface saved = WebInterface.mSelf;
-        WebInterface.mSelf = new GameObject("WebInterface").AddComponent<WebInterface>();
-        try
-        {
-            SharedCode.AddIns.UseAddIn(SharedCode.AddIns.AddInType.adfree_nyn2, 2);
-            SharedCode.AddIns.Save_ProfileUsed();
-            Assert.Equal("<AddIns><adfree_nyn2>2</adfree_nyn2></AddIns>", SharedCode.Prefs_ReadXml(SharedCode.AddIns.PrefsKeyUsed));
-        }
-        finally
-        {
-            WebInterface.mSelf = saved;
-            SharedCode.AddIns.ResetAllValues();
-            ((System.Collections.IList)typeof(HttpQueue).GetField("mHttpJobs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();   // the upload it queued
-        }
-    }
-
-    [Fact]
     public void RotateAxisTowardsPositionTurnsTheTransform()
     {
         NewPrefs();

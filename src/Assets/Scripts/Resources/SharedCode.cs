@@ -1586,7 +1586,7 @@ public class SharedCode : MonoBehaviour
                     {
                         int newValue = mAddIns_Used_Unsaved[i] + mAddIns_AppliedToProfiles[i];
 
-                        SetNodeValue(node, ((AddInType)i).ToString(), mAddIns_AppliedToProfiles[i].ToString());
+                        SetNodeValue(node, ((AddInType)i).ToString(), newValue.ToString());
 
                         int currentValue = 0;
 
