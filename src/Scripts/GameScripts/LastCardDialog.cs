@@ -240,8 +240,8 @@ public class LastCardDialog : MonoBehaviour
 
             if (mLastCardWinner.m_CardPosition != Globals.CardPosition.Player_Bottom)
             {
-                Player.mAwardStats[0]++;
-                Player.mAwardStats[1]++;
+                Player.mAwardStats[(int)Player.AwardStats.LastCardFailures_Round]++;
+                Player.mAwardStats[(int)Player.AwardStats.LastCardFailures_Match]++;
             }
 
             GameChatLog.AddLine(IconFrame.GetScreenName(mLastCardWinner.m_CardPosition) + " called last card in " + speed.ToString("f2") + " seconds");
@@ -258,8 +258,8 @@ public class LastCardDialog : MonoBehaviour
                     mLastCardWinner.m_Eliminated)
                 {
                     ProfileScreen.SetAwardsCompleted(Globals.CardPosition.Player_Bottom, ProfileScreen.Awards.From_The_Grave);
-                    Player.mAwardStats[9]++;
-                    if (Player.mAwardStats[9] == 3)
+                    Player.mAwardStats[(int)Player.AwardStats.PlayersEliminated_Round_FromTheGrave]++;
+                    if (Player.mAwardStats[(int)Player.AwardStats.PlayersEliminated_Round_FromTheGrave] == 3)
                     {
                         ProfileScreen.SetAwardsCompleted(Globals.CardPosition.Player_Bottom, ProfileScreen.Awards.Undead);
                     }
@@ -267,8 +267,8 @@ public class LastCardDialog : MonoBehaviour
                 if (ProfileScreen.mGameType == ProfileScreen.GameType.Elimination &&
                     mLastCardWinner.m_CardPosition == Globals.CardPosition.Player_Bottom)
                 {
-                    Player.mAwardStats[8]++;
-                    Player.mAwardStats[10]++;
+                    Player.mAwardStats[(int)Player.AwardStats.PlayersEliminated_Round]++;
+                    Player.mAwardStats[(int)Player.AwardStats.PlayersEliminated_Match]++;
 
                     SharedCode.LeaderBoardStats.IncrementValue(SharedCode.LeaderBoardStats.StatsType.Players_Eliminated, 1);
                 }
@@ -296,8 +296,8 @@ public class LastCardDialog : MonoBehaviour
             GameChatLog.AddLine("Everyone failed to call last card");
             if (Globals.mCurrentPlayerPosition == Globals.CardPosition.Player_Bottom)
             {
-                Player.mAwardStats[0]++;
-                Player.mAwardStats[1]++;
+                Player.mAwardStats[(int)Player.AwardStats.LastCardFailures_Round]++;
+                Player.mAwardStats[(int)Player.AwardStats.LastCardFailures_Match]++;
             }
             for (int i = 1; i <= Deck.mTotalPlayersInRoom; i++)
             {
@@ -415,8 +415,8 @@ public class LastCardDialog : MonoBehaviour
 
     public void ShowPattern()
     {
-        Player.mAwardStats[2]++;
-        Player.mAwardStats[3]++;
+        Player.mAwardStats[(int)Player.AwardStats.LastCardModePlayed_Round]++;
+        Player.mAwardStats[(int)Player.AwardStats.LastCardModePlayed_Match]++;
         if (ProfileScreen.mDifficulty == ProfileScreen.Difficulty.Newbie)
         {
             return;

@@ -429,10 +429,10 @@ public class Globals : MonoBehaviour
                     ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Drawless_Match);
             }
 
-            if (Player.mAwardStats[(int)Player.AwardStats.LastCardFailures_Match] == 0 && Player.mAwardStats[3] > 0)
+            if (Player.mAwardStats[(int)Player.AwardStats.LastCardFailures_Match] == 0 && Player.mAwardStats[(int)Player.AwardStats.LastCardModePlayed_Match] > 0)
                 ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Speed_Dial);
 
-            if (Player.mAwardStats[5] == 0)
+            if (Player.mAwardStats[(int)Player.AwardStats.RoundsLost] == 0)
                 ProfileScreen.SetAwardsCompleted(CardPosition.Player_Bottom, ProfileScreen.Awards.Domination);
 
             if (Player.mAwardStats[(int)Player.AwardStats.RoundsWonWhileOnFire] == mRound)

@@ -222,7 +222,7 @@ public class GamePlayScreen : MonoBehaviour
         }
 
         // Stats
-        for (int statsIndex = 0; statsIndex < 14; statsIndex++)
+        for (int statsIndex = 0; statsIndex < (int)Player.RoundStats.LastEnum; statsIndex++)
         {
             if (mGUIOverlay == GUIOverlay.RoundSummary)
             {
@@ -247,7 +247,7 @@ public class GamePlayScreen : MonoBehaviour
                     stat = Player.GetMatchStatValue((Player.RoundStats)statsIndex, Player.mSortedPlayers[playerIndex].m_position);
                 if (stat > 0)
                 {
-                    if (statsIndex == 3)
+                    if ((Player.RoundStats)statsIndex == Player.RoundStats.FastestLastCard)
                         GUI.Label(contentRect, stat.ToString("f2") + "s");
                     else
                         GUI.Label(contentRect, ((int)stat).ToString());
