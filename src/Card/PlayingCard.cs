@@ -273,13 +273,11 @@ public partial class PlayingCard : MonoBehaviour, System.IComparable<PlayingCard
 			return;
 		}
 
-		Globals.CardPosition lastPosition = m_CardPosition;
 		//set cards played in players hands to active - since those cards can't get back into the deck until there is enough momentum in the pile to trigger a restock
 		if(m_rank == Rank.Two || m_rank == Rank.Four || m_rank == Rank.Joker)
 		{
 			m_IsActive = true;
 		}
-		int totalInLastPosition = Deck.CountCardsInPosition(m_CardPosition);
 		m_CardPosition = cardPosition;
 		m_OrderIndex = Deck.CountCardsInPosition(cardPosition);
 		if(forcePosition)
@@ -1579,11 +1577,11 @@ public partial class PlayingCard : MonoBehaviour, System.IComparable<PlayingCard
 	{
 		Vector3 centerPosition;
 		
-		int totalInLastPosition = Deck.CountCardsInPosition(cardPosition);
+		int totalInPosition = Deck.CountCardsInPosition(cardPosition);
 		float cardSpacing = 0.2f;
 		float zSpacing = 0.05f;
 		float fixedPosition = 0;
-		float origin = (totalInLastPosition) * cardSpacing * 0.5f;
+		float origin = (totalInPosition) * cardSpacing * 0.5f;
 		
 		centerPosition = Globals.GetCardCenterPosition(cardPosition);
 		
@@ -1719,12 +1717,12 @@ public partial class PlayingCard : MonoBehaviour, System.IComparable<PlayingCard
 				return 50;
 				
 			case Rank.Ace:
-				return (int)Rank.Two * 10;
+				return 20;
 				
 			case Rank.Jack:
 			case Rank.Queen:
 			case Rank.King:
-				return (int)Rank.Ten * 1;
+				return 10;
 				
 			default:
 				return (int)m_rank;

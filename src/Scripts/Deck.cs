@@ -20,7 +20,7 @@ public class Deck : MonoBehaviour
 	public PlayingCardSuitOnly 	m_PlayingCardSuitOnlyPrefab;
 	public GUIText		m_GUIText_Debug;
 	public static int mTotalCardsInDeck = 0;
-	private CardHintBox3D m_CardHintBox_CardHintBox;
+	private CardHintBox3D m_CardHintBox;
 	public TargetCircle	m_TargetCircle;
 	public RedArrow		m_RedArrowPrefab;
 	private RedArrow[]	m_RedArrows = new RedArrow[4];
@@ -101,7 +101,7 @@ public class Deck : MonoBehaviour
 		mPlayingCardSuitOnly.Hide();
 		InitializeRedArrows();
 		ToggleRedArrows(false);
-		m_CardHintBox_CardHintBox = GetComponentInChildren<CardHintBox3D>();
+		m_CardHintBox = GetComponentInChildren<CardHintBox3D>();
 		ToggleCardHintBox(false);
 		
 		m_MatchStarted = false;
@@ -993,7 +993,7 @@ public class Deck : MonoBehaviour
 			{
 				if (playerPosition < Globals.CardPosition.Player_Bottom)
 				{
-					playerPosition = (Globals.CardPosition)((int)(playerPosition + 1));
+					playerPosition = playerPosition + 1;
 				}
 				else
 				{
@@ -1004,7 +1004,7 @@ public class Deck : MonoBehaviour
 			{
 				if (playerPosition > Globals.CardPosition.Player_Left)
 				{
-					playerPosition = (Globals.CardPosition)((int)(playerPosition - 1));
+					playerPosition = playerPosition - 1;
 				}
 				else
 				{
@@ -1813,9 +1813,9 @@ public class Deck : MonoBehaviour
 	
 	public void ToggleCardHintBox(bool Show)
 	{
-		if (m_CardHintBox_CardHintBox != null)
+		if (m_CardHintBox != null)
 		{
-			m_CardHintBox_CardHintBox.ToggleEnabled(Show);
+			m_CardHintBox.ToggleEnabled(Show);
 		}
 	}
 

@@ -1147,7 +1147,7 @@ public class Player : MonoBehaviour
     }
     public bool UpdateCardTally()
     {
-        bool bCompletedSortOperation = false;
+        bool bStartedTally = false;
 
         // If all cards have been auto tallied, go ahead and update the winning player
         if (!m_CardTallyComplete)
@@ -1155,7 +1155,7 @@ public class Player : MonoBehaviour
             if (Deck.CountCardsInPosition(Globals.mCurrentPlayerPosition) <= 0)
             {
                 m_CardTallyComplete = true;
-                return bCompletedSortOperation;
+                return bStartedTally;
             }
 
             PlayingCard nextTallyCard;
@@ -1164,7 +1164,7 @@ public class Player : MonoBehaviour
             if (nextTallyCard != null)
             {
                 nextTallyCard.TallyCard_Start();
-                bCompletedSortOperation = true;
+                bStartedTally = true;
             }
             else
             {
@@ -1183,7 +1183,7 @@ public class Player : MonoBehaviour
             }
         }
 
-        return bCompletedSortOperation;
+        return bStartedTally;
     }
     public void GetNextCardToTally(out PlayingCard card)
     {
@@ -1346,7 +1346,7 @@ public class Player : MonoBehaviour
             // Current position is slightly faster
             if (m_CardPosition == Globals.mCurrentPlayerPosition)
             {
-                // Scrub off a smidge, don't change the InAIButtonSpeed otherwise
+                // Scrub off a smidge, don't change the LastCardAIButtonSpeed otherwise
                 m_ButtonAddDelay -= m_ButtonAddDelay * 0.02f;
             }
 

@@ -209,13 +209,13 @@ public class LastCardDialog : MonoBehaviour
     {
         if (!fromRPC)
         {
-            Player localPlayer;
-            Player.GetPlayerForCardPosition(Globals.mCurrentPlayerPosition, out localPlayer);
+            Player currentPlayer;
+            Player.GetPlayerForCardPosition(Globals.mCurrentPlayerPosition, out currentPlayer);
             float fastestTime = 0;
-            if (localPlayer.m_LastCardCallStatus == Player.LastCardCallStatus.Complete)
+            if (currentPlayer.m_LastCardCallStatus == Player.LastCardCallStatus.Complete)
             {
-                fastestTime = localPlayer.LastCardCallSpeed;
-                mLastCardWinner = localPlayer;
+                fastestTime = currentPlayer.LastCardCallSpeed;
+                mLastCardWinner = currentPlayer;
             }
 
             foreach (Player player in Globals.mPlayers)
@@ -308,10 +308,10 @@ public class LastCardDialog : MonoBehaviour
         mLastCardWinner = null;
         HidePattern();
 
-        int testCardIndex;
-        Deck.GetTopPileCardIndex(out testCardIndex);
-        if (testCardIndex != -1)
-            Deck.mCards[testCardIndex].HandleCardPlayed_End();
+        int topPileCardIndex;
+        Deck.GetTopPileCardIndex(out topPileCardIndex);
+        if (topPileCardIndex != -1)
+            Deck.mCards[topPileCardIndex].HandleCardPlayed_End();
     }
 
     public bool DidAllPlayersFail()

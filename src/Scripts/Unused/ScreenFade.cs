@@ -37,7 +37,7 @@ public class ScreenFade : MonoBehaviour
 	{
 				mSelf = this;
 		//get mesh renderer on init
-		m_MeshRenderer = (MeshRenderer)GetComponent<MeshRenderer>();
+		m_MeshRenderer = GetComponent<MeshRenderer>();
 		SetAlpha(1);
 		if( m_Text != null )
 		{
