@@ -1,11 +1,8 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class GameOptionsScreen : MonoBehaviour 
 {	
 	public GameMenu3D m_GameMenu3D;
-	
-	static Dictionary<string, int> ad;
 	
 	void Start () 
 	{

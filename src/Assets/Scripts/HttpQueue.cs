@@ -71,7 +71,7 @@ public class HttpQueue
         foreach (HttpJob job in mHttpJobs)
             job.Abort();
 
-        mHttpJobs.Clear(); ;
+        mHttpJobs.Clear();
     }    
 
     
@@ -134,7 +134,7 @@ public class HttpQueue
                 UrlParam[] staticParams = StandardParams();
 
                 byte[] amp = Encoding.UTF8.GetBytes("&");
-                byte[] IE = Encoding.UTF8.GetBytes("=");
+                byte[] eq = Encoding.UTF8.GetBytes("=");
                 using (MemoryStream ms = new MemoryStream())
                 {
                     if (staticParams != null)
@@ -146,7 +146,7 @@ public class HttpQueue
                             if (i > 0)
                                 ms.Write(amp, 0, amp.Length);
                             ms.Write(qk, 0, qk.Length);
-                            ms.Write(IE, 0, IE.Length);
+                            ms.Write(eq, 0, eq.Length);
                             ms.Write(qv, 0, qv.Length);
                         }
                     }
@@ -159,7 +159,7 @@ public class HttpQueue
                             byte[] qv = Encoding.UTF8.GetBytes(WWW.EscapeURL(queryParams[i].Value));
                             ms.Write(amp, 0, amp.Length);
                             ms.Write(qk, 0, qk.Length);
-                            ms.Write(IE, 0, IE.Length);
+                            ms.Write(eq, 0, eq.Length);
                             ms.Write(qv, 0, qv.Length);
                         }
                     }

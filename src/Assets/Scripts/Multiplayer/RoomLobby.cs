@@ -28,7 +28,6 @@ public class RoomLobby : MonoBehaviour
         m_GameMenu3D_Lobby.ButtonClicked += new GameMenu3D.ButtonClicked_EventHandler(m_GameMenu3D_Lobby_ButtonClicked);
 
         Vector3 rowPosition = m_LobbyHeaderBG.position;
-        rowPosition = m_LobbyHeaderBG.position;
 
         m_RoomPlayers = new RoomPlayer[MAX_USERS];
         for (int i = 0; i < m_RoomPlayers.Length; i++)

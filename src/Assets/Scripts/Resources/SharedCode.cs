@@ -1903,7 +1903,7 @@ public class SharedCode : MonoBehaviour
             WeaponButtonLayoutValue = (WeaponButtonLayout)PlayerPrefs.GetInt("mWeaponButtonLayout", (int)WeaponButtonLayout.HRight);
             mInvertForward = PlayerPrefs.GetInt("mInvertForward", 1) == 1;
             mShowDamageCaptions = PlayerPrefs.GetInt("mShowDamageCaptions", 1) == 1;
-            mTiltAngle = PlayerPrefs.GetFloat("mTiltAngle_f", (float)90);
+            mTiltAngle = PlayerPrefs.GetFloat("mTiltAngle_f", 90f);
             mSwipeSensitivity = PlayerPrefs.GetFloat("mSwipeSensitivity", 1);
             ControlTypeValue = (ControlType)PlayerPrefs.GetInt("mControlType", (int)ControlType.DynamicOffset);
         }

@@ -80,10 +80,10 @@ public class PlayerAwards : MonoBehaviour
         m_AwardNumber.text = (m_AwardSelectedIndex + 1).ToString();
         m_GreenCheck.enabled = ProfileScreen.GetAwardCompleted(ProfileScreen.CurrentProfile, (ProfileScreen.Awards)m_AwardSelectedIndex);
 
-        string[] WhatToReplace = (ProfileScreen.GetAwardsDescription((ProfileScreen.Awards)m_AwardSelectedIndex).Split(new string[] { " " }, StringSplitOptions.None));
+        string[] words = (ProfileScreen.GetAwardsDescription((ProfileScreen.Awards)m_AwardSelectedIndex).Split(new string[] { " " }, StringSplitOptions.None));
         String PushSentence = string.Empty;
         int pushlength = 0;
-        foreach (var item in WhatToReplace)
+        foreach (var item in words)
         {
             PushSentence = PushSentence + item;
             if (pushlength >= 8)
