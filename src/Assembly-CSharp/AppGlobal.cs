@@ -13,7 +13,7 @@ public class AppGlobal : MonoBehaviour
 	public static string mVersion = "1.0.4";
     public static string mMaxVersion = "0";
     public static string mAmazonUserID = string.Empty;
-	public static Vector2 mDevelopmentScreenSize = new Vector3(998, 561);
+	public static Vector2 mDevelopmentScreenSize = new Vector2(998, 561);
 	public static Vector3 mGUIOffsetScale = new Vector3(Screen.width / mDevelopmentScreenSize.x, Screen.height / mDevelopmentScreenSize.y, 1.0f);
 
     public static bool mIsPaidVersion = false;

@@ -101,7 +101,7 @@ public class AtlasSprite : MonoBehaviour
         {
             if (xmlFile.DocumentElement.SelectSingleNode("Sprite[@Name='" + m_SpriteName + "']") != null)
             {
-                string assetPath = xmlFile.DocumentElement.SelectSingleNode("Sprite[@Name='" + m_SpriteName + "']").Attributes["Mesh"].Value.ToString();
+                string assetPath = xmlFile.DocumentElement.SelectSingleNode("Sprite[@Name='" + m_SpriteName + "']").Attributes["Mesh"].Value;
                 assetPath = assetPath.Substring(0, assetPath.LastIndexOf("."));
                 assetPath = assetPath.Replace("\\", "/");
                 assetPath = assetPath.Replace("Assets/Resources/", string.Empty);

@@ -51,12 +51,12 @@ public class CameraHelper : MonoBehaviour
 	{
 		mCorners3D = new Vector3[4];
 		Camera cam = GetComponent<Camera>();
-		mCorners3D[0] = cam.ScreenToWorldPoint(new Vector3(0, Screen.height, 0));//top left
-		mCorners3D[1] = cam.ScreenToWorldPoint(new Vector3(0, 0, 0));//bottom left
-		mCorners3D[2] = cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));//top right
-		mCorners3D[3] = cam.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));//bottom right
+		mCorners3D[(int)Corner.TopLeft] = cam.ScreenToWorldPoint(new Vector3(0, Screen.height, 0));//top left
+		mCorners3D[(int)Corner.BottomLeft] = cam.ScreenToWorldPoint(new Vector3(0, 0, 0));//bottom left
+		mCorners3D[(int)Corner.TopRight] = cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));//top right
+		mCorners3D[(int)Corner.BottomRight] = cam.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));//bottom right
 
-		mScreenBounds3D = new Rectangle3D(mCorners3D[0].x + m_Clipping.x, mCorners3D[0].y - m_Clipping.y, mCorners3D[3].x - m_Clipping.x, mCorners3D[3].y + m_Clipping.y);
+		mScreenBounds3D = new Rectangle3D(mCorners3D[(int)Corner.TopLeft].x + m_Clipping.x, mCorners3D[(int)Corner.TopLeft].y - m_Clipping.y, mCorners3D[(int)Corner.BottomRight].x - m_Clipping.x, mCorners3D[(int)Corner.BottomRight].y + m_Clipping.y);
 
 		List<Camera> allCameras = new List<Camera> ();
 
@@ -115,10 +115,10 @@ public class CameraHelper : MonoBehaviour
 		Debug.DrawLine (mScreenBounds3D.TopLeft, mScreenBounds3D.BottomLeft);
 		Debug.DrawLine (mScreenBounds3D.TopRight, mScreenBounds3D.BottomRight);
 		Debug.DrawLine (mScreenBounds3D.BottomLeft, mScreenBounds3D.BottomRight);
-        Debug.DrawLine(mCorners3D[0], mCorners3D[2]);
-        Debug.DrawLine(mCorners3D[0], mCorners3D[1]);
-        Debug.DrawLine(mCorners3D[2], mCorners3D[3]);
-        Debug.DrawLine(mCorners3D[1], mCorners3D[3]);
+        Debug.DrawLine(mCorners3D[(int)Corner.TopLeft], mCorners3D[(int)Corner.TopRight]);
+        Debug.DrawLine(mCorners3D[(int)Corner.TopLeft], mCorners3D[(int)Corner.BottomLeft]);
+        Debug.DrawLine(mCorners3D[(int)Corner.TopRight], mCorners3D[(int)Corner.BottomRight]);
+        Debug.DrawLine(mCorners3D[(int)Corner.BottomLeft], mCorners3D[(int)Corner.BottomRight]);
     
     }
 

@@ -520,7 +520,7 @@ public class Clickable3DObject : MonoBehaviour
 	/// </returns>
 	public bool IsMouseInBounds()
 	{
-		return IsScreenPositionInBounds((Vector3)Input.mousePosition);
+		return IsScreenPositionInBounds(Input.mousePosition);
 	}
 	
 	/// <summary>

@@ -18,7 +18,7 @@ public class IconFrameMeter : MonoBehaviour
         m_Parent = GetComponentInParent<IconFrame>();
 	}
 
-    public float TurnTimeElaped
+    public float TurnTimeRemaining
     {
         get
         {
@@ -40,11 +40,11 @@ public class IconFrameMeter : MonoBehaviour
             return;
         }
 
-        float tTempLeft = TurnTimeElaped;
+        float tTimeLeft = TurnTimeRemaining;
 
         if(m_Material != null)
         {
-            m_Material.SetFloat("_FilledAmount", tTempLeft);
+            m_Material.SetFloat("_FilledAmount", tTimeLeft);
         }
 
         if(Globals.CurrentGameState != Globals.GameState.Playing)
@@ -53,7 +53,7 @@ public class IconFrameMeter : MonoBehaviour
             return;
         }
 
-        if(tTempLeft <= 0)
+        if(tTimeLeft <= 0)
         {
             // If we are in a room, only the bottom (local) position sends the penalty to everyone
             // Otherwise the penalty is applied locally
@@ -80,24 +80,24 @@ public class IconFrameMeter : MonoBehaviour
     // This is a static function because sometimes the meter doesn't exist
     public static void ApplyTimeoutPenalty(Globals.CardPosition position, bool suitChoose)
     {
-        int tPlayableCount = Deck.CountActiveTwos();
-        int tReverseCount = Deck.CountActiveFours();
+        int tActiveTwos = Deck.CountActiveTwos();
+        int tActiveFours = Deck.CountActiveFours();
 
         // If they are holding a playable card, auto-play the best card and continue
-        if(tPlayableCount > 0)
+        if(tActiveTwos > 0)
         {
-            int tOut = 0;
-            if(Globals.GetPlayerIndexForPosition(position, out tOut))
+            int tPlayerIndex = 0;
+            if(Globals.GetPlayerIndexForPosition(position, out tPlayerIndex))
             {
                 if(position == Globals.CardPosition.Player_Bottom)
                 {
-                    Globals.mPlayers[tOut].AutoPlayBestCard();
+                    Globals.mPlayers[tPlayerIndex].AutoPlayBestCard();
                 }
 
                 Deck.DealPenaltyCards(1, position, PlayingCard.PenaltyCardType.Timeout);
             }
         }
-        else if(tReverseCount > 0)
+        else if(tActiveFours > 0)
         {
             // If they are holding a four card, deal a card and advance the round
             Deck.DealPenaltyCards(1, position, PlayingCard.PenaltyCardType.Timeout);

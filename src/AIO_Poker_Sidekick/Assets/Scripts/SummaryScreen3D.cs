@@ -162,7 +162,7 @@ public class SummaryScreen3D : MonoBehaviour
 				result += "Rounds Won\n";
 			}
 			
-			for(int i = 0;i < 14; i++)
+			for(int i = 0;i < (int)Player.RoundStats.LastEnum; i++)
 			{
 				switch(m_SummaryType)
 				{
@@ -206,7 +206,7 @@ public class SummaryScreen3D : MonoBehaviour
 			result += Player.mSortedPlayers[index].m_RoundsWon + "\n";
 		}
 		
-		for(int i = 0;i < 14; i++)
+		for(int i = 0;i < (int)Player.RoundStats.LastEnum; i++)
 		{
 			switch(m_SummaryType)
 			{
@@ -230,7 +230,7 @@ public class SummaryScreen3D : MonoBehaviour
 				val = Player.GetMatchStatValue((Player.RoundStats)i,Player.mSortedPlayers[index].m_position);
 			
 			if(val > 0)
-				if(i == 3)
+				if(i == (int)Player.RoundStats.FastestLastCard)
 					result += val.ToString("f2") + "s\n";
 				else
 					result += ((int)val) + "\n";

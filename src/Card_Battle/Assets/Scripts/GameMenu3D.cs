@@ -17,14 +17,14 @@ public class GameMenu3D : MonoBehaviour
 	{
         //get all main menu buttons into a sorted list
 
-        List<MainMenuButton> bob = new List<MainMenuButton>();
+        List<MainMenuButton> buttons = new List<MainMenuButton>();
 		m_RenderableObjects = GetComponentsInChildren<MeshRenderer>();
 		m_TextMeshes = GetComponentsInChildren<TextMesh>();
 
-        bob.AddRange( GetComponentsInChildren<MainMenuButton>() );
-        bob.Sort();
+        buttons.AddRange( GetComponentsInChildren<MainMenuButton>() );
+        buttons.Sort();
 
-		m_MenuButtons = bob.ToArray();
+		m_MenuButtons = buttons.ToArray();
     }
 
 	void Start()

@@ -215,7 +215,7 @@ public class GameLobby : MonoBehaviour
             props.Add("dc", (int)difficulty);
             props.Add("h", PhotonNetwork.playerName);
             props.Add("pos", string.Empty);
-            props.Add("gs", 0);
+            props.Add("gs", (int)Globals.GameState.Pregame);
             props.Add("rnd", 0);
 
             PhotonNetwork.CreateRoom(null, true, true, maxPlayers, props, roomPropsInLobby);
@@ -241,24 +241,24 @@ public class GameLobby : MonoBehaviour
 
     private void UpdateHostListRows()
     {
-        List<RoomInfo> m_HostList = new List<RoomInfo>();
-        m_HostList.AddRange(PhotonNetwork.GetRoomList());
+        List<RoomInfo> roomList = new List<RoomInfo>();
+        roomList.AddRange(PhotonNetwork.GetRoomList());
 
-        if (m_HostList.Count > 0)
+        if (roomList.Count > 0)
         {
-            m_HostList.RemoveAll(room => room.open == false);
+            roomList.RemoveAll(room => room.open == false);
         }
         
         for (int i = 0; i < m_GameLobbyRows.Length; i++)
         {
-            if (m_HostList != null && i < m_HostList.Count && PhotonNetwork.inRoom == false)
+            if (roomList != null && i < roomList.Count && PhotonNetwork.inRoom == false)
             {
                 m_GameLobbyRows[i].gameObject.SetActive(true);
-                m_GameLobbyRows[i].m_RoomInfo = m_HostList[i];
-                m_GameLobbyRows[i].m_Captions[0].text = m_HostList[i].customProperties["h"].ToString();
-                m_GameLobbyRows[i].m_Captions[1].text = ((ProfileScreen.GameType)((int)m_HostList[i].customProperties["mt"])).ToString();
-                m_GameLobbyRows[i].m_Captions[2].text = (SharedCode.ParseInt(m_HostList[i].customProperties["rnd"]) > 0) ? "Round " + m_HostList[i].customProperties["rnd"] : "In Lobby";
-                m_GameLobbyRows[i].m_Captions[3].text = m_HostList[i].playerCount + "/" + m_HostList[i].maxPlayers;
+                m_GameLobbyRows[i].m_RoomInfo = roomList[i];
+                m_GameLobbyRows[i].m_Captions[0].text = roomList[i].customProperties["h"].ToString();
+                m_GameLobbyRows[i].m_Captions[1].text = ((ProfileScreen.GameType)((int)roomList[i].customProperties["mt"])).ToString();
+                m_GameLobbyRows[i].m_Captions[2].text = (SharedCode.ParseInt(roomList[i].customProperties["rnd"]) > 0) ? "Round " + roomList[i].customProperties["rnd"] : "In Lobby";
+                m_GameLobbyRows[i].m_Captions[3].text = roomList[i].playerCount + "/" + roomList[i].maxPlayers;
                 m_GameLobbyRows[i].m_Button_Join.gameObject.SetActive(true);
             }
             else
@@ -267,7 +267,7 @@ public class GameLobby : MonoBehaviour
             }
         }
 
-        if (m_HostList.Count == 0)
+        if (roomList.Count == 0)
         {
             m_GameLobbyRows[0].gameObject.SetActive(true);
             m_GameLobbyRows[0].m_RoomInfo = null;
